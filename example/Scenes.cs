@@ -10,6 +10,7 @@ public static class Scenes
 		EngineHost.RegisterScene("scPrePreMainMenu", () =>
 		{
 			new GameObject("LoadPreMainMenu").AddComponent<LoadPreMainMenu>();
+			new GameObject("I18n").AddComponent<I18nMonoBehaviour>();
 		});
 		EngineHost.RegisterScene("scPreMainMenu", () =>
 		{

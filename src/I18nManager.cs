@@ -401,6 +401,7 @@ public class I18nManager
 		string _KeyForJson = SerializeJSONString(_KeysJSON, true);
 
 		string _KeysFilePath = KeysFilePath (a_Language);
+		LocalStorage.SaveString(_KeysFilePath, _KeyForJson);
 
 		//now we need to add any new keys that have been created to every other language has well.
 		List<I18nLanguage> _AvailableLanguages = GetAllAvailableLanguages ();
@@ -476,6 +477,7 @@ public class I18nManager
 		string _KeyForJson = SerializeJSONString(_KeysJSON, true);
 
 		string _KeysFilePath = KeysFilePath (a_Language);
+		LocalStorage.SaveString(_KeysFilePath, _KeyForJson);
 	}
 
 	/// <summary>
@@ -682,6 +684,7 @@ public class I18nManager
 		}
 
 		string _TagsFilePath = TagsFilePath (a_Language);
+		LocalStorage.SaveString(_TagsFilePath, _Builder.ToString());
 	}
 
 	/// <summary>

@@ -1,0 +1,9 @@
+public enum PrefixSuffixOrder
+{
+	CentrePrefixSuffix,
+	CentreSuffixPrefix,
+	PrefixCentreSuffix,
+	PrefixSuffixCentre,
+	SuffixCentrePrefix,
+	SuffixPrefixCentre
+}

@@ -1,0 +1,7 @@
+public enum TextCase
+{
+	None,
+	UpperCase,
+	LowerCase,
+	CamelCase
+}
