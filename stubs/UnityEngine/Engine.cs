@@ -113,7 +113,7 @@ namespace UnityEngine
 		internal static void ComponentAdded(Component a_Component)
 		{
 			Behaviour l_Behaviour = a_Component as Behaviour;
-			if (l_Behaviour == null) return;
+			if (l_Behaviour == null || a_Component.gameObject.m_IsPrefab) return;
 			s_Behaviours.Add(l_Behaviour);
 			if (s_Deferring == 0 && a_Component.gameObject.activeInHierarchy) AwakenComponent(l_Behaviour);
 		}
@@ -332,6 +332,29 @@ namespace UnityEngine
 			{
 				if (s_Deferring == 0 && !l_Object.m_Destroyed && l_Object.activeInHierarchy) AwakenOne(l_Object);
 			}
+		}
+
+		// Makes a prefab: objects kept out of the scene, never woken or updated, for Instantiate to clone.
+		internal static GameObject MakePrefab(Func<GameObject> a_Build)
+		{
+			int l_Before = s_GameObjects.Count;
+			GameObject l_Prefab;
+			s_Deferring++;
+			try
+			{
+				l_Prefab = a_Build();
+			}
+			finally
+			{
+				s_Deferring--;
+			}
+			foreach (GameObject l_Object in s_GameObjects.Skip(l_Before).ToArray())
+			{
+				l_Object.m_IsPrefab = true;
+				s_GameObjects.Remove(l_Object);
+				foreach (Component l_Component in l_Object.m_Components) s_Behaviours.Remove(l_Component as Behaviour);
+			}
+			return l_Prefab;
 		}
 
 		internal static Object Instantiate(Object a_Original, Vector3? a_Position, Quaternion? a_Rotation, Transform a_Parent)

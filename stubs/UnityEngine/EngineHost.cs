@@ -21,6 +21,9 @@ namespace UnityEngine
 		// Builds objects with their Awake and OnEnable held back until a_Build is done, as a scene load does.
 		public static void Build(Action a_Build) { Engine.Build(a_Build); }
 
+		// A prefab, as a project's assets hold one: out of the scene, for Instantiate to clone.
+		public static GameObject Prefab(Func<GameObject> a_Build) { return Engine.MakePrefab(a_Build); }
+
 		public static void Step(int a_Frames = 1, float a_DeltaTime = 1f / 30f)
 		{
 			for (int i = 0; i < a_Frames; i++) Engine.Frame(a_DeltaTime);

@@ -13,6 +13,7 @@ namespace UnityEngine
 		internal List<Component> m_Components = new List<Component>();
 		internal bool m_ActiveSelf = true;
 		internal bool m_DontDestroyOnLoad;
+		internal bool m_IsPrefab;
 		private Transform m_Transform;
 
 		public string tag = "Untagged";
@@ -36,7 +37,7 @@ namespace UnityEngine
 
 		public bool activeInHierarchy
 		{
-			get { return !m_Destroyed && m_ActiveSelf && (m_Transform.parent == null || m_Transform.parent.gameObject.activeInHierarchy); }
+			get { return !m_Destroyed && !m_IsPrefab && m_ActiveSelf && (m_Transform.parent == null || m_Transform.parent.gameObject.activeInHierarchy); }
 		}
 
 		public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
