@@ -63,7 +63,7 @@ public class AsyncScoreScreenManager : MonoBehaviour
 	
 	private void Start()
 	{		
-		if ((JALVIBEXQuality.CurrentQualityLevel == QualityMode.Low) || jalvibexBuildHelper.HasDefine("NO_SOCIAL"))
+		if ((JALVIBEXQuality.CurrentQualityLevel == JALVIBEXQualityLevel.Low) || jalvibexBuildHelper.HasDefine("NO_SOCIAL"))
 		{
 			//low - no prefab loaded - don't show the social bit
 			m_SocialParent.SetActive(false);

@@ -36,11 +36,17 @@ public class GameCenterAsyncRankingManager : MonoBehaviour
 	
 	void OnEnable()
 	{
+		GameCenterScoreRetrievalManager.GameCenterScoresReceived += GameCenterScoresReceived;
+		GameCenterManager.reportScoreFailedEvent += ReportScoreFailed;
+		GameCenterManager.reportScoreFinishedEvent += ReportScoreFinished;
 	}
 	
 	
 	void OnDisable()
 	{
+		GameCenterScoreRetrievalManager.GameCenterScoresReceived -= GameCenterScoresReceived;
+		GameCenterManager.reportScoreFailedEvent -= ReportScoreFailed;
+		GameCenterManager.reportScoreFinishedEvent -= ReportScoreFinished;
 	}
 	
 	
@@ -86,6 +92,24 @@ public class GameCenterAsyncRankingManager : MonoBehaviour
 	
 	private void AddOrUpdateScores(List<GameCenterScore> a_Scores)
 	{
+		foreach (GameCenterScore score in a_Scores)
+		{
+			if (score == null)
+			{
+				continue;
+			}
+			// One score is kept per player and leaderboard; a newer one replaces it.
+			GameCenterScore existing = _GetScoreForPlayerIDAndLeaderboardID(score.playerId, score.category);
+			if (existing == null)
+			{
+				m_AllScoresRetrieved.Add(score);
+			}
+			else if (score.date >= existing.date)
+			{
+				m_AllScoresRetrieved[m_AllScoresRetrieved.IndexOf(existing)] = score;
+			}
+		}
+		NewScoreDataReceivedEvent();
 	}
 
 
@@ -207,13 +231,13 @@ public class GameCenterAsyncRankingManager : MonoBehaviour
 	
 	public static GameCenterScore GetMyScoreForLeaderboardID(string a_LeaderboardID)
 	{
-		return null;
+		return GetScoreForPlayerIDAndLeaderboardID(GameCenterBinding.playerIdentifier(), a_LeaderboardID);
 	}
 	
 	
 	public static List<GameCenterScore> GetMyScores()
 	{
-		return null;
+		return GetScoresForPlayerID(GameCenterBinding.playerIdentifier());
 	}
 	
 	

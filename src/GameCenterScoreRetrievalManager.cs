@@ -157,6 +157,12 @@ public class GameCenterScoreRetrievalManager : MonoBehaviour
 
     private static void ProcessNextRequestItemInQueue ()
     {
+        if (m_CurrentRetrievalRequest == null && m_GameCenterScoreRetrievalQueue.Count > 0)
+        {
+            m_CurrentRetrievalRequest = m_GameCenterScoreRetrievalQueue[0];
+            m_GameCenterScoreRetrievalQueue.RemoveAt(0);
+            GameCenterBinding.retrieveScoresForPlayerId(m_CurrentRetrievalRequest.m_PlayerID, m_CurrentRetrievalRequest.m_LeaderboardID);
+        }
     }
     #endregion
     
@@ -179,6 +185,12 @@ public class GameCenterScoreRetrievalManager : MonoBehaviour
     
     private static void ProcessNextSubmitItemInQueue ()
     {
+        if (m_CurrentSubmissionRequest == null && m_GameCenterScoreSubmissionQueue.Count > 0)
+        {
+            m_CurrentSubmissionRequest = m_GameCenterScoreSubmissionQueue[0];
+            m_GameCenterScoreSubmissionQueue.RemoveAt(0);
+            GameCenterBinding.reportScore(m_CurrentSubmissionRequest.m_Value, m_CurrentSubmissionRequest.m_Context, m_CurrentSubmissionRequest.m_LeaderboardID);
+        }
     }
     #endregion
 }

@@ -695,6 +695,7 @@ public class HelperFunctions
 		
 		if (hasChanged)
 		{
+			Prime31.GameCenterBinding.reportAchievement(a_AchievementID, a_PercentComplete);
 		}
 	}
 	/// <summary>

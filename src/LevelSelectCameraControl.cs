@@ -174,7 +174,7 @@ public class LevelSelectCameraControl : MonoBehaviour
 
             //Pinch zoom calcs from here: https://unity3d.com/learn/tutorials/topics/mobile-touch/pinch-zoom
 
-            if (touchA.phase == TouchPhase.Moved && touchA.phase == TouchPhase.Moved)
+            if (touchA.phase == TouchPhase.Moved && touchB.phase == TouchPhase.Moved)
             {
                 Vector3 vecA, vecB;
                 vecA = touchA.position - touchA.deltaPosition;

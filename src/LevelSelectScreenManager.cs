@@ -168,7 +168,7 @@ public class LevelSelectScreenManager : MonoBehaviour
     private void ShowGrayScaleEffect()
     {
         // Skipped on low quality and in OGL2 builds.
-        if (JALVIBEXQuality.CurrentQualityLevel != DeviceQuality.Quality.Low
+        if (JALVIBEXQuality.CurrentQualityLevel != JALVIBEXQualityLevel.Low
             && m_GrayScaleEffect != null
             && !jalvibexBuildHelper.HasDefine("OGL2")) // The Grayscale shader is NOT OpenGL 2 compatible!
         {

@@ -130,7 +130,7 @@ public class ScoreScreenManager : MonoBehaviour
 	{
 		// Low quality or a NO_SOCIAL build hides the social panel, and the score block moves down
 		// into its space.
-		if (JALVIBEXQuality.CurrentQualityLevel == QualityLevel.Low || jalvibexBuildHelper.HasDefine("NO_SOCIAL"))
+		if (JALVIBEXQuality.CurrentQualityLevel == JALVIBEXQualityLevel.Low || jalvibexBuildHelper.HasDefine("NO_SOCIAL"))
 		{
 			// Disable the social section...
 			m_SocialParent.SetActive(false);

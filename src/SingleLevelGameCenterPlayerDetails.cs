@@ -64,9 +64,9 @@ public class SingleLevelGameCenterPlayerDetails : MonoBehaviour
     {
         if(m_Player != null && m_Score != null)
         {
-            // This is always true, so the knight sprite is always used. The displayName branch
-            // runs only when a_DontChangeName is set.
-            bool isCurrentPlayer = true;
+            // The local player's row shows "Me" and the knight sprite; anyone else's shows their
+            // name and the shaman sprite.
+            bool isCurrentPlayer = (m_Player.playerId == GameCenterBinding.playerIdentifier());
 
             // A forced name takes priority over the "Me" label and over the player name.
             if(!string.IsNullOrEmpty(m_ForceNameTo))

@@ -1,0 +1,96 @@
+using System;
+using UnityEngine;
+
+/// <summary>
+/// A level's settings, and the player's progress on it kept in SecurePlayerPrefsiCloud: completion and
+/// perfect flags, high score and whether its unlock has been seen. The first level is unlocked, each
+/// later one once the one before it is complete.
+/// </summary>
+[Serializable]
+public class LevelLoadData
+{
+	private const string PLAYER_PREFS_LEVEL_PREFIX = "PprefsLevel";
+	private const string PLAYER_PREFS_SCORE_SUFFIX = "_Score";
+	private const string PLAYER_PREFS_BEEN_SEEN_SUFFIX = "_BeenSeen";
+
+	// Bits of the completion value stored under the level's own tag.
+	private const int COMPLETE = 1;
+	private const int COMPLETE_PERFECT_EASY = 2;
+	private const int COMPLETE_PERFECT_HARD = 4;
+
+	public string m_SceneToLoad;
+	public string m_LevelNameTag;
+	public string m_LevelImageName;
+	public int m_LevelID;
+	public int m_LevelIndex;
+	public bool m_IsEndless;
+
+	public string m_GooglePlayGamesLeaderboardID;
+	public string m_GameCenterLeaderboardID;
+	public string m_GameCenterGroupLeaderboardID;
+	public int m_GameCenterGroupLeaderboardIndex;
+
+	public float m_EasyModeHealthMultiplier = 1;
+	public float m_EasyModeSpeedMultiplier = 1;
+	public float m_EasyModeWaveGoldMultiplier = 1;
+	public float m_HardModeHealthMultiplier = 1;
+	public float m_HardModeSpeedMultiplier = 1;
+	public float m_HardModeWaveGoldMultiplier = 1;
+
+	public static string GetSecurePlayerPrefsTagForLevelID(int a_LevelID)
+	{
+		return PLAYER_PREFS_LEVEL_PREFIX + a_LevelID;
+	}
+
+	public string LevelName
+	{
+		get { return I18nManager.GetTranslatedString(m_LevelNameTag); }
+	}
+
+	private static bool HasCompletion(int a_LevelID, int a_Bit)
+	{
+		return (SecurePlayerPrefsiCloud.GetInt(GetSecurePlayerPrefsTagForLevelID(a_LevelID), 0, false) & a_Bit) != 0;
+	}
+
+	private void SetCompletion(int a_Bit, bool a_Value)
+	{
+		string l_Tag = GetSecurePlayerPrefsTagForLevelID(m_LevelID);
+		int l_Completion = SecurePlayerPrefsiCloud.GetInt(l_Tag, 0, false);
+		SecurePlayerPrefsiCloud.SetInt(l_Tag, a_Value ? (l_Completion | a_Bit) : (l_Completion & ~a_Bit));
+	}
+
+	public bool LevelIsUnlocked
+	{
+		get { return m_LevelID <= 0 || HasCompletion(m_LevelID - 1, COMPLETE); }
+	}
+
+	public bool LevelIsComplete
+	{
+		get { return HasCompletion(m_LevelID, COMPLETE); }
+		set { SetCompletion(COMPLETE, value); }
+	}
+
+	public bool LevelIsCompletePerfectEasy
+	{
+		get { return HasCompletion(m_LevelID, COMPLETE_PERFECT_EASY); }
+		set { SetCompletion(COMPLETE_PERFECT_EASY, value); }
+	}
+
+	public bool LevelIsCompletePerfectHard
+	{
+		get { return HasCompletion(m_LevelID, COMPLETE_PERFECT_HARD); }
+		set { SetCompletion(COMPLETE_PERFECT_HARD, value); }
+	}
+
+	public bool LevelHasBeenSeen
+	{
+		get { return SecurePlayerPrefsiCloud.GetInt(GetSecurePlayerPrefsTagForLevelID(m_LevelID) + PLAYER_PREFS_BEEN_SEEN_SUFFIX, 0, false) == 1; }
+		set { SecurePlayerPrefsiCloud.SetInt(GetSecurePlayerPrefsTagForLevelID(m_LevelID) + PLAYER_PREFS_BEEN_SEEN_SUFFIX, value ? 1 : 0); }
+	}
+
+	public int LevelHighScore
+	{
+		get { return SecurePlayerPrefsiCloud.GetInt(GetSecurePlayerPrefsTagForLevelID(m_LevelID) + PLAYER_PREFS_SCORE_SUFFIX, 0, false); }
+		set { SecurePlayerPrefsiCloud.SetInt(GetSecurePlayerPrefsTagForLevelID(m_LevelID) + PLAYER_PREFS_SCORE_SUFFIX, value); }
+	}
+}
