@@ -1,0 +1,8 @@
+public enum FriendRequestStatus
+{
+	AcceptedRequest,
+	PendingRequest,
+	RejectedRequest,
+	NewFriendRequest,
+	BlockedFriend
+}

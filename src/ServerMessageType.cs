@@ -1,0 +1,17 @@
+public enum ServerMessageType
+{
+	UserCreate,
+	UserLogin,
+	UserUpdate,
+	UserGetProfile,
+	FriendSearch,
+	FriendAdd,
+	FriendRequests,
+	FriendApprove,
+	FriendUpdate,
+	GameSubmit,
+	GameUpdate,
+	GameList,
+	LeaderboardSubmit,
+	LeaderboardList
+}
