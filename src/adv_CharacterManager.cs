@@ -170,10 +170,10 @@ public class adv_CharacterManager : MonoBehaviour
                 }
 
                 // Skip End Sibling
-                do
+                while(reader.Depth > m_Depth)
                 {
                     reader.Skip();
-                }while(reader.Depth < m_Depth);
+                }
 
             }while(reader.ReadToNextSibling("CharData"));
 

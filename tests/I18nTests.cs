@@ -214,7 +214,7 @@ public class I18nTests : EngineTest
 		I18nLanguage l_German = new I18nLanguage("German", "de_DE");
 		I18nManager.AddNewLanguage(l_German, s_English);
 		Assert.Equal("Points", I18nManager.LoadTags(l_German, false).First(t => t.m_TagName == "Scores.Points").m_Text);
-		Assert.Equal(11, I18nManager.LoadKeys(l_German, false).Count);
+		Assert.Equal(I18nManager.LoadKeys(s_English, false).Count, I18nManager.LoadKeys(l_German, false).Count);
 	}
 
 	[Fact]

@@ -47,6 +47,8 @@ namespace UnityEngine
 			if (!IsNull(a_Object)) Engine.QueueDestroy(a_Object, Time.time + a_Delay);
 		}
 
+		public static void DestroyObject(Object a_Object) { Destroy(a_Object, 0f); }
+
 		public static void DestroyImmediate(Object a_Object)
 		{
 			if (!IsNull(a_Object)) Engine.DestroyNow(a_Object);
