@@ -18,6 +18,31 @@ public class AsyncGameData
 	public string m_ZoneNameBeingPlayed;
 	public bool m_LoadedSuccessfully;
 
+	// Tower slots hold type * TOWER_LEVELS + upgrade level; -1 is an empty slot.
+	public const int TOWER_LEVELS = 10;
+	public const int EMPTY_TOWER_SLOT = -1;
+
+	public static int GetTowerIntegerFromTowerTypeAndLevel (TowerTypeAndLevel a_Tower)
+	{
+		if (a_Tower.m_SiegecraftTowerType == SiegecraftTowerType.COUNT)
+		{
+			return EMPTY_TOWER_SLOT;
+		}
+		return (int)a_Tower.m_SiegecraftTowerType * TOWER_LEVELS + a_Tower.m_UpgradeLevel;
+	}
+
+	public static TowerTypeAndLevel GetTowerTypeAndLevelFromInteger (int a_Tower)
+	{
+		TowerTypeAndLevel l_Tower = new TowerTypeAndLevel();
+		l_Tower.m_SiegecraftTowerType = SiegecraftTowerType.COUNT;
+		if (a_Tower >= 0 && a_Tower < (int)SiegecraftTowerType.COUNT * TOWER_LEVELS)
+		{
+			l_Tower.m_SiegecraftTowerType = (SiegecraftTowerType)(a_Tower / TOWER_LEVELS);
+			l_Tower.m_UpgradeLevel = a_Tower % TOWER_LEVELS;
+		}
+		return l_Tower;
+	}
+
 	public bool GameIsRanked
 	{
 		get { return m_IsRanked; }

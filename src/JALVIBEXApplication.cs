@@ -52,7 +52,10 @@ public static class JALVIBEXApplication
 			a_OnAboutToLoadBlank();
 		}
 		LoadLevel(c_BlankSceneName);
-		yield return null;
+		while (loadedLevelName != c_BlankSceneName)
+		{
+			yield return null;
+		}
 		LoadLevel(a_SceneName);
 		GameObject.Destroy(a_Loader);
 	}

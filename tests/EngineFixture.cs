@@ -18,6 +18,7 @@ public abstract class EngineTest : IDisposable
 		EngineHost.Reset();
 		EngineHost.SetDataPaths(AppContext.BaseDirectory, m_PersistentPath);
 		PlayerPrefs.DeleteAll();
+		I18nManager.LoadKeysAndTagsForLanguage(new I18nLanguage("English", "en_US"), true, false);
 	}
 
 	public virtual void Dispose()

@@ -9,11 +9,6 @@ public class I18nTests : EngineTest
 {
 	private static readonly I18nLanguage s_English = new I18nLanguage("English", "en_US");
 
-	public I18nTests()
-	{
-		I18nManager.LoadKeysAndTagsForLanguage(s_English, true, false);
-	}
-
 	private static T MakeLabel<T>(Action<T> a_Setup) where T : I18nBaseText
 	{
 		T l_Label = null;

@@ -49,6 +49,12 @@ namespace UnityEngine
 		public static void SetPlatform(RuntimePlatform a_Platform) { Application.platform = a_Platform; }
 		public static void SetInternetReachability(NetworkReachability a_Reachability) { Application.internetReachability = a_Reachability; }
 
+		public static void SetDevice(string a_Model, int a_MemoryMegabytes)
+		{
+			SystemInfo.deviceModel = a_Model;
+			SystemInfo.systemMemorySize = a_MemoryMegabytes;
+		}
+
 		public static void SetScreen(int a_Width, int a_Height)
 		{
 			Screen.width = a_Width;

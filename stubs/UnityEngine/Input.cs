@@ -72,7 +72,7 @@ namespace UnityEngine
 		public static string deviceName { get { return "Stand-in"; } }
 		public static string deviceUniqueIdentifier { get { return "stand-in-device-id"; } }
 		public static string operatingSystem { get { return Environment.OSVersion.ToString(); } }
-		public static int systemMemorySize { get { return 2048; } }
+		public static int systemMemorySize { get; internal set; } = 2048;
 		public static int graphicsMemorySize { get { return 512; } }
 		public static int processorCount { get { return Environment.ProcessorCount; } }
 	}
