@@ -348,6 +348,8 @@ public class AsyncScoreScreenManager : MonoBehaviour
 				// a later session-open event also triggers a reauthorise.
 				FacebookManager.sessionOpenedEvent += FacebookLoggedIn;
 				FacebookManager.loginFailedEvent += FacebookLoginFailed;
+				FacebookManager.reauthorizationSucceededEvent += ReauthoriseSucceeded;
+				FacebookManager.reauthorizationFailedEvent += ReautheriseFailed;
 				FacebookHelper.LoginWithEmailPermissions();
 			}
 		}

@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The player's experience, kept in prefs, and the levels it gives from a table of thresholds. Levels
-/// count from 1; m_LevelUnlockables[i] is what reaching level i + 1 unlocks.
+/// count from 1; at level L, m_LevelUnlockables[L - 1] is what the next level unlocks.
 /// </summary>
 public class ExperienceManager : MonoBehaviour
 {

@@ -144,7 +144,7 @@ public class FacebookHelper
 	/// <param name='a_DefaultAudience'>
 	/// 	A_ default audience.
 	/// </param>
-	public static void ReauthoriseWithStandardPublishPermissions(Prime31.FacebookSessionDefaultAudience a_DefaultAudience = Prime31.FacebookSessionDefaultAudience.EVERYONE)
+	public static void ReauthoriseWithStandardPublishPermissions(Prime31.FacebookSessionDefaultAudience a_DefaultAudience = Prime31.FacebookSessionDefaultAudience.Everyone)
 	{
 		// Both publish permissions are requested in a single reauthorisation.
 		string[] permissions = new string[] { PERMISSION_PUBLISH_ACTIONS, PERMISSION_PUBLISH_STREAM };

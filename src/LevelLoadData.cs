@@ -12,6 +12,12 @@ public class LevelLoadData
 	private const string PLAYER_PREFS_LEVEL_PREFIX = "PprefsLevel";
 	private const string PLAYER_PREFS_SCORE_SUFFIX = "_Score";
 	private const string PLAYER_PREFS_BEEN_SEEN_SUFFIX = "_BeenSeen";
+	private const string PLAYER_PREFS_PERFECT_BOOST_SUFFIX = "_PerfectBoostGained";
+
+	// Experience for each wave reached, for a win, and once a level for its first perfect win.
+	private const float EXPERIENCE_PER_WAVE = 50;
+	private const float EXPERIENCE_FOR_WIN = 250;
+	private const float EXPERIENCE_PERFECT_BOOST = 500;
 
 	// Bits of the completion value stored under the level's own tag.
 	private const int COMPLETE = 1;
@@ -92,5 +98,21 @@ public class LevelLoadData
 	{
 		get { return SecurePlayerPrefsiCloud.GetInt(GetSecurePlayerPrefsTagForLevelID(m_LevelID) + PLAYER_PREFS_SCORE_SUFFIX, 0, false); }
 		set { SecurePlayerPrefsiCloud.SetInt(GetSecurePlayerPrefsTagForLevelID(m_LevelID) + PLAYER_PREFS_SCORE_SUFFIX, value); }
+	}
+
+	public float GetExperienceToAdd (bool a_GameWon, int a_PlayerLife, int a_RoundStartPlayerLife, int a_CurrentWave, int a_TotalWaves)
+	{
+		float l_Experience = EXPERIENCE_PER_WAVE * Mathf.Min(a_CurrentWave, a_TotalWaves);
+		if (a_GameWon)
+		{
+			l_Experience += EXPERIENCE_FOR_WIN;
+			string l_BoostTag = GetSecurePlayerPrefsTagForLevelID(m_LevelID) + PLAYER_PREFS_PERFECT_BOOST_SUFFIX;
+			if (a_PlayerLife == a_RoundStartPlayerLife && SecurePlayerPrefsiCloud.GetInt(l_BoostTag, 0, false) == 0)
+			{
+				l_Experience += EXPERIENCE_PERFECT_BOOST;
+				SecurePlayerPrefsiCloud.SetInt(l_BoostTag, 1);
+			}
+		}
+		return l_Experience;
 	}
 }

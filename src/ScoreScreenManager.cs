@@ -153,6 +153,11 @@ public class ScoreScreenManager : MonoBehaviour
 		Prime31.TwitterManager.loginFailedEvent -= TwitterLoginFailed;
 		Prime31.TwitterManager.requestDidFinishEvent -= TwitterPostSucceededAndroid;
 		Prime31.TwitterManager.requestDidFailEvent -= TwitterPostFailed;
+
+		FacebookManager.sessionOpenedEvent -= FacebookLoggedIn;
+		FacebookManager.loginFailedEvent -= FacebookLoginFailed;
+		FacebookManager.reauthorizationSucceededEvent -= ReauthoriseSucceeded;
+		FacebookManager.reauthorizationFailedEvent -= ReautheriseFailed;
 	}
 
 	void SetButtonAlpha(float a_Alpha)
@@ -880,6 +885,16 @@ public class ScoreScreenManager : MonoBehaviour
 			else
 			{
 				Debug.Log("Not logged in - loggin in to fb now...");
+				// Removed first, so a retry after a failed login does not subscribe them twice. They stay
+				// subscribed until OnDestroy.
+				FacebookManager.sessionOpenedEvent -= FacebookLoggedIn;
+				FacebookManager.loginFailedEvent -= FacebookLoginFailed;
+				FacebookManager.reauthorizationSucceededEvent -= ReauthoriseSucceeded;
+				FacebookManager.reauthorizationFailedEvent -= ReautheriseFailed;
+				FacebookManager.sessionOpenedEvent += FacebookLoggedIn;
+				FacebookManager.loginFailedEvent += FacebookLoginFailed;
+				FacebookManager.reauthorizationSucceededEvent += ReauthoriseSucceeded;
+				FacebookManager.reauthorizationFailedEvent += ReautheriseFailed;
 				FacebookHelper.LoginWithEmailPermissions ();
 			}
 		}

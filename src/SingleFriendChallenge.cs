@@ -45,6 +45,11 @@ public class SingleFriendChallenge : MonoBehaviour
 
     void UpdateDisplay()
     {
+        if(m_Player != null)
+        {
+            m_PlayerName.text = m_Player.displayName;
+        }
+        m_PlayerScore.text = (m_Score != null) ? m_Score.formattedValue : string.Empty;
     }
 
     public bool IsChecked { get { return m_Checkbox.isChecked; } }

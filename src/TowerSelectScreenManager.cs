@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The single-player tower picker: one entry a tower, shown once the player's experience level has
-/// unlocked that tower.
+/// unlocked that tower; a tower no level unlocks is there from the start.
 /// </summary>
 public class TowerSelectScreenManager : MonoBehaviour
 {
@@ -29,13 +29,14 @@ public class TowerSelectScreenManager : MonoBehaviour
 			return false;
 		}
 		LevelUnlockables[] l_Unlockables = ExperienceManager.m_Instance.m_LevelUnlockables;
-		for (int i = 0; i < ExperienceManager.CurrentLevel && i < l_Unlockables.Length; i++)
+		for (int i = 0; i < l_Unlockables.Length; i++)
 		{
 			if (l_Unlockables[i] != null && System.Array.IndexOf(l_Unlockables[i].m_UnlockedTowers, a_Type) >= 0)
 			{
-				return true;
+				// Entry i is unlocked on reaching level i + 2.
+				return i + 2 <= ExperienceManager.CurrentLevel;
 			}
 		}
-		return false;
+		return true;
 	}
 }

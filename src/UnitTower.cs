@@ -11,6 +11,7 @@ public class UnitTower : Unit
 	private static void OnBuildCompleteEvent (UnitTower a_Tower, bool a_IsUpgrade) { if (onBuildCompleteE != null) { onBuildCompleteE(a_Tower, a_IsUpgrade); } }
 
 	public SiegecraftTowerType m_SiegecraftTowerType;
+	public string m_IconImageName;
 	public int m_Level = 0;
 	public float m_Damage = 1;
 

@@ -136,7 +136,7 @@ public class MenuAndSaveTests : EngineTest
 		EngineHost.RegisterScene(JALVIBEXApplication.c_BlankSceneName, null);
 		EngineHost.StartScene("scMainMenu");
 		MakePopup();
-		EngineHost.Build(() => new GameObject("Experience").AddComponent<ExperienceManager>().m_LevelUnlockables = new[] { new LevelUnlockables(), new LevelUnlockables { m_UnlockedTowers = new[] { SiegecraftTowerType.Wall } } });
+		EngineHost.Build(() => new GameObject("Experience").AddComponent<ExperienceManager>().m_LevelUnlockables = new[] { new LevelUnlockables { m_UnlockedTowers = new[] { SiegecraftTowerType.Wall } } });
 		new LevelLoadData { m_LevelID = 3 }.LevelHighScore = 500;
 		ExperienceManager.CurrentExperience = 1500;
 		SettingsScreenManager l_Settings = MakeSettings(4096);

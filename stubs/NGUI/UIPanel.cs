@@ -1,5 +1,6 @@
 // Stand-in for NGUI's panels, sprites, textures, sliders and layout (UIPanel, UISprite, UITexture, UISlider,
-// UIGrid, UIDraggablePanel, UIDragObject, SpringPosition, NGUIMath): plain state, nothing drawn.
+// UIGrid, UIDraggablePanel, UIDragObject, SpringPosition, NGUIMath, NGUITools.PlaySound): plain state,
+// nothing drawn.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
@@ -7,6 +8,18 @@ using UnityEngine;
 public class UIPanel : MonoBehaviour
 {
 	public float alpha = 1f;
+	public Vector4 clipRange;
+	public void Refresh() { }
+}
+
+public static class NGUITools
+{
+	public static AudioSource PlaySound(AudioClip a_Clip)
+	{
+		if (a_Clip == null) return null;
+		AudioSource.PlayClipAtPoint(a_Clip, Vector3.zero, 1f);
+		return null;
+	}
 }
 
 public class UISprite : UIWidget

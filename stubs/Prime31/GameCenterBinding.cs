@@ -38,8 +38,6 @@ namespace Prime31
 		internal string m_PlayerAlias;
 		private readonly List<GameCenterScore> m_Scores = new List<GameCenterScore>();
 		private readonly Dictionary<string, float> m_Achievements = new Dictionary<string, float>();
-		private readonly List<Action> m_Pending = new List<Action>();
-		private readonly List<Action> m_Due = new List<Action>();
 
 		internal static GameCenterManager Instance
 		{
@@ -55,17 +53,7 @@ namespace Prime31
 			}
 		}
 
-		// Answers queued in one frame are raised in the next one.
-		private void Update()
-		{
-			Action[] l_Due = m_Due.ToArray();
-			m_Due.Clear();
-			m_Due.AddRange(m_Pending);
-			m_Pending.Clear();
-			foreach (Action l_Answer in l_Due) l_Answer();
-		}
-
-		private void Answer(Action a_Answer) { m_Pending.Add(a_Answer); }
+		private static void Answer(Action a_Answer) { PluginAnswers.Later(a_Answer); }
 
 		internal void Authenticate()
 		{

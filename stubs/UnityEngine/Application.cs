@@ -3,6 +3,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Text.Json;
 
 namespace UnityEngine
@@ -154,10 +155,49 @@ namespace UnityEngine
 		public virtual int height { get; set; }
 	}
 
-	// A blank placeholder image: its size only, no pixels.
+	// A blank placeholder image: its size only; encoded, it is a blank PNG of that size.
 	public class Texture2D : Texture
 	{
 		public Texture2D(int a_Width, int a_Height) { width = a_Width; height = a_Height; }
+
+		public byte[] EncodeToPNG()
+		{
+			MemoryStream l_Png = new MemoryStream();
+			l_Png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
+			MemoryStream l_Header = new MemoryStream();
+			WriteInt(l_Header, width);
+			WriteInt(l_Header, height);
+			l_Header.Write(new byte[] { 8, 2, 0, 0, 0 }, 0, 5);
+			WriteChunk(l_Png, "IHDR", l_Header.ToArray());
+			MemoryStream l_Pixels = new MemoryStream();
+			using (System.IO.Compression.ZLibStream l_Zip = new System.IO.Compression.ZLibStream(l_Pixels, System.IO.Compression.CompressionLevel.Fastest, true))
+			{
+				byte[] l_Row = new byte[1 + width * 3];
+				for (int y = 0; y < height; y++) l_Zip.Write(l_Row, 0, l_Row.Length);
+			}
+			WriteChunk(l_Png, "IDAT", l_Pixels.ToArray());
+			WriteChunk(l_Png, "IEND", new byte[0]);
+			return l_Png.ToArray();
+		}
+
+		private static void WriteInt(Stream a_Stream, int a_Value)
+		{
+			a_Stream.Write(new[] { (byte)(a_Value >> 24), (byte)(a_Value >> 16), (byte)(a_Value >> 8), (byte)a_Value }, 0, 4);
+		}
+
+		private static void WriteChunk(Stream a_Stream, string a_Type, byte[] a_Data)
+		{
+			byte[] l_Typed = System.Text.Encoding.ASCII.GetBytes(a_Type).Concat(a_Data).ToArray();
+			WriteInt(a_Stream, a_Data.Length);
+			a_Stream.Write(l_Typed, 0, l_Typed.Length);
+			uint l_Crc = 0xFFFFFFFF;
+			foreach (byte l_Byte in l_Typed)
+			{
+				l_Crc ^= l_Byte;
+				for (int i = 0; i < 8; i++) l_Crc = (l_Crc >> 1) ^ (0xEDB88320 & (uint)-(int)(l_Crc & 1));
+			}
+			WriteInt(a_Stream, (int)~l_Crc);
+		}
 	}
 
 	public static class Resources

@@ -34,6 +34,7 @@ namespace UnityEngine
 	{
 		public AudioClip clip;
 		public float volume = 1f;
+		public float pitch = 1f;
 		public bool loop;
 		public bool mute;
 		private float m_StartTime = -1f;

@@ -487,6 +487,12 @@ namespace UnityEngine
 			Input.s_Down.Clear();
 			Input.s_Up.Clear();
 			Input.s_Touches = new Touch[0];
+			Application.platform = RuntimePlatform.Android;
+			Application.internetReachability = NetworkReachability.NotReachable;
+			Screen.width = 1024;
+			Screen.height = 768;
+			SystemInfo.deviceModel = "Stand-in device";
+			SystemInfo.systemMemorySize = 2048;
 			lock (Debug.s_Log) Debug.s_Log.Clear();
 		}
 	}

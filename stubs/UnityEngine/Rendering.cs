@@ -87,3 +87,14 @@ namespace UnityEngine
 		}
 	}
 }
+
+namespace UnityEngine
+{
+	public class ParticleSystem : Component
+	{
+		public bool enableEmission = true;
+		public bool isPlaying { get; private set; }
+		public void Play() { isPlaying = true; }
+		public void Stop() { isPlaying = false; }
+	}
+}
