@@ -5,22 +5,28 @@ using JsonFx.Json;
 using UnityEngine;
 
 /// <summary>
-/// The state of an async (turn-based) game, sent between the players as bytes (UTF-8 JSON).
+/// The state of an async (turn-based) game: its players and zones, sent between the players as bytes
+/// (UTF-8 JSON).
 /// </summary>
 public class AsyncGameData
 {
-	private const string JSON_GAME_ID = "gameID";
-	private const string JSON_IS_RANKED = "isRanked";
-	private const string JSON_ZONE_NAME_BEING_PLAYED = "zoneNameBeingPlayed";
-
-	public string m_GameID;
-	public bool m_IsRanked;
-	public string m_ZoneNameBeingPlayed;
-	public bool m_LoadedSuccessfully;
-
 	// Tower slots hold type * TOWER_LEVELS + upgrade level; -1 is an empty slot.
 	public const int TOWER_LEVELS = 10;
 	public const int EMPTY_TOWER_SLOT = -1;
+
+	public string m_GameID;
+	public int m_GameTurn;
+	public int m_CurrentZoneBeingPlayed;
+	public int m_CurrentPlayerIndex;
+	public int m_CurrentZoneBeingPlayedStartingLives;
+	public string m_ZoneNameBeingPlayed;
+	public AsyncPlayerData[] m_Players = new AsyncPlayerData[0];
+	public AsyncZoneData[] m_ZoneData = new AsyncZoneData[0];
+	public List<int> m_AllScoresForDefending = new List<int>();
+	public bool m_GameIsHotseat;
+	public bool m_IsRanked;
+	[NonSerialized]
+	public bool m_LoadedSuccessfully;
 
 	public static int GetTowerIntegerFromTowerTypeAndLevel (TowerTypeAndLevel a_Tower)
 	{
@@ -48,13 +54,19 @@ public class AsyncGameData
 		get { return m_IsRanked; }
 	}
 
+	public AsyncZoneData GetLiveZoneData (int a_ZoneIndex)
+	{
+		return m_ZoneData[a_ZoneIndex];
+	}
+
+	public AsyncPlayerData GetPlayerData (int a_PlayerIndex)
+	{
+		return m_Players[a_PlayerIndex];
+	}
+
 	public byte[] ToBytes ()
 	{
-		Dictionary<string, object> l_JSON = new Dictionary<string, object>();
-		l_JSON[JSON_GAME_ID] = m_GameID;
-		l_JSON[JSON_IS_RANKED] = m_IsRanked;
-		l_JSON[JSON_ZONE_NAME_BEING_PLAYED] = m_ZoneNameBeingPlayed;
-		return Encoding.UTF8.GetBytes(JsonWriter.Serialize(l_JSON));
+		return Encoding.UTF8.GetBytes(JsonWriter.Serialize(this));
 	}
 
 	/// <summary>
@@ -64,10 +76,18 @@ public class AsyncGameData
 	{
 		try
 		{
-			Dictionary<string, object> l_JSON = JsonReader.Deserialize<Dictionary<string, object>>(Encoding.UTF8.GetString(a_Bytes));
-			m_GameID = I18nManager.GetValueFromDict<string>(l_JSON, JSON_GAME_ID, null, false);
-			m_IsRanked = I18nManager.GetValueFromDict<bool>(l_JSON, JSON_IS_RANKED, false, false);
-			m_ZoneNameBeingPlayed = I18nManager.GetValueFromDict<string>(l_JSON, JSON_ZONE_NAME_BEING_PLAYED, null, false);
+			AsyncGameData l_Loaded = JsonReader.Deserialize<AsyncGameData>(Encoding.UTF8.GetString(a_Bytes));
+			m_GameID = l_Loaded.m_GameID;
+			m_GameTurn = l_Loaded.m_GameTurn;
+			m_CurrentZoneBeingPlayed = l_Loaded.m_CurrentZoneBeingPlayed;
+			m_CurrentPlayerIndex = l_Loaded.m_CurrentPlayerIndex;
+			m_CurrentZoneBeingPlayedStartingLives = l_Loaded.m_CurrentZoneBeingPlayedStartingLives;
+			m_ZoneNameBeingPlayed = l_Loaded.m_ZoneNameBeingPlayed;
+			m_Players = l_Loaded.m_Players;
+			m_ZoneData = l_Loaded.m_ZoneData;
+			m_AllScoresForDefending = l_Loaded.m_AllScoresForDefending;
+			m_GameIsHotseat = l_Loaded.m_GameIsHotseat;
+			m_IsRanked = l_Loaded.m_IsRanked;
 			m_LoadedSuccessfully = true;
 		}
 		catch (Exception l_Exception)

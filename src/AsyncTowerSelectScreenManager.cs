@@ -68,6 +68,27 @@ public class AsyncTowerSelectScreenManager : MonoBehaviour
             }
         }
 
+        // Each icon reports its own slot index back to TowerDeselected(int), so an icon's position
+        // in the array must match its slot. The icons and the original colours are set up before the
+        // presets are selected, since selecting one fills an icon and lights the next button.
+        for (int i = 0; i < m_ChosenTowerIcons.Length; i++)
+        {
+            m_ChosenTowerIcons[i].SetupCallback(i, new Action<int>(TowerDeselected));
+            m_ChosenTowerIcons[i].Initialise();
+        }
+
+        // Original colours are stored once so fading and unfading always start from the authored
+        // colour.
+        m_OriginalColors = new Color[m_NextWidgets.Length];
+
+        for (int i = 0; i < m_NextWidgets.Length; i++)
+        {
+            if (m_NextWidgets[i] != null)
+            {
+                m_OriginalColors[i] = m_NextWidgets[i].color;
+            }
+        }
+
         foreach(UnitTower towerType in m_TowerTypesToAlwaysAdd)
         {
             TowerSelection towerSelection = GetTowerSelectionInstance(towerSelectionCount++);
@@ -88,25 +109,6 @@ public class AsyncTowerSelectScreenManager : MonoBehaviour
             towerSelection.SetupTowerSelection(towerType, true);
         }
 
-        // Each icon reports its own slot index back to TowerDeselected(int), so an icon's position
-        // in the array must match its slot.
-        for (int i = 0; i < m_ChosenTowerIcons.Length; i++)
-        {
-            m_ChosenTowerIcons[i].SetupCallback(i, new Action<int>(TowerDeselected));
-            m_ChosenTowerIcons[i].Initialise();
-        }
-
-        // Original colours are stored once so fading and unfading always start from the authored
-        // colour. Calling SetNextButtonActive before Awake has run would index a null array.
-        m_OriginalColors = new Color[m_NextWidgets.Length];
-
-        for (int i = 0; i < m_NextWidgets.Length; i++)
-        {
-            if (m_NextWidgets[i] != null)
-            {
-                m_OriginalColors[i] = m_NextWidgets[i].color;
-            }
-        }
     }
 
     void Start()
@@ -316,9 +318,11 @@ public class AsyncTowerSelectScreenManager : MonoBehaviour
         {
             bool foundTower = false;
 
-            // Only m_TowerTypesToShow is searched, and Awake has already removed the always-add
-            // towers from it. A type belonging only to those towers is logged as missing.
-            foreach (UnitTower tower in m_TowerTypesToShow)
+            // Awake removed the always-add towers from m_TowerTypesToShow, so they are searched
+            // too, presets first.
+            List<UnitTower> allTowers = new List<UnitTower>(m_TowerTypesToAlwaysAdd);
+            allTowers.AddRange(m_TowerTypesToShow);
+            foreach (UnitTower tower in allTowers)
             {
                 if (tower.m_SiegecraftTowerType == a_SelectedTowerTypes[i])
                 {

@@ -21,6 +21,11 @@ public class BuildManager : MonoBehaviour
 		return m_Instance == null ? null : m_Instance.m_TowerList;
 	}
 
+	public static void PopulateAsyncTowerDataFromCurrentLayout (AsyncZoneData a_Zone)
+	{
+		a_Zone.m_ZoneTowerData = PopulateIntTowerDataArrayFromCurrentLayout();
+	}
+
 	/// <summary>
 	/// One value a build slot: its tower as AsyncGameData encodes it, or -1 when empty.
 	/// </summary>

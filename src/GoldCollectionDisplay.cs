@@ -59,6 +59,7 @@ public class GoldCollectionDisplay : MonoBehaviour
 	{
 		if (a_IsPressed)
 		{
+			FireOffParticleEffect();
 		}
 	}
 

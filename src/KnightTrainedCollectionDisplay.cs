@@ -76,6 +76,7 @@ public class KnightTrainedCollectionDisplay : MonoBehaviour
 	{
 		if (a_IsPressed)
 		{
+			FireOffKnightEffect();
 		}
 	}
 

@@ -1,3 +1,5 @@
+using System.Collections;
+using Prime31;
 using UnityEngine;
 
 public class MultiplayerSocialManager : MonoBehaviour
@@ -77,11 +79,160 @@ public class MultiplayerSocialManager : MonoBehaviour
 		m_TwitterCompleteParent.SetActive(HasSharedOnTwitter);
 	}
 
+	void OnDestroy()
+	{
+		FacebookManager.sessionOpenedEvent -= FacebookLoggedIn;
+		FacebookManager.loginFailedEvent -= FacebookFailed;
+		FacebookManager.reauthorizationSucceededEvent -= ReauthoriseSucceeded;
+		FacebookManager.reauthorizationFailedEvent -= FacebookFailed;
+		TwitterManager.loginSucceededEvent -= TwitterLoginSucceeded;
+		TwitterManager.loginFailedEvent -= TwitterFailed;
+		TwitterManager.requestDidFinishEvent -= TwitterPostSucceeded;
+		TwitterManager.requestDidFailEvent -= TwitterFailed;
+	}
+
+	// The async score screen's flow: log in, get publish permission, then post the screenshot. A
+	// success marks the match shared.
 	private void ShareOnFacebook()
 	{
+		if (m_FacebookIsUploading)
+		{
+			return;
+		}
+		m_FacebookIsUploading = true;
+		m_FacebookLoadingParent.SetActive(true);
+
+		FacebookManager.sessionOpenedEvent -= FacebookLoggedIn;
+		FacebookManager.loginFailedEvent -= FacebookFailed;
+		FacebookManager.reauthorizationSucceededEvent -= ReauthoriseSucceeded;
+		FacebookManager.reauthorizationFailedEvent -= FacebookFailed;
+		FacebookManager.sessionOpenedEvent += FacebookLoggedIn;
+		FacebookManager.loginFailedEvent += FacebookFailed;
+		FacebookManager.reauthorizationSucceededEvent += ReauthoriseSucceeded;
+		FacebookManager.reauthorizationFailedEvent += FacebookFailed;
+
+		if (!FacebookHelper.IsLoggedIn())
+		{
+			FacebookHelper.LoginWithEmailPermissions();
+		}
+		else if (!FacebookHelper.HasPermission("publish_stream"))
+		{
+			FacebookLoggedIn();
+		}
+		else
+		{
+			StartCoroutine(DoShareOnFacebook());
+		}
+	}
+
+	private void FacebookLoggedIn()
+	{
+		FacebookHelper.ReauthoriseWithStandardPublishPermissions(FacebookSessionDefaultAudience.Everyone);
+	}
+
+	private void ReauthoriseSucceeded()
+	{
+		StartCoroutine(DoShareOnFacebook());
+	}
+
+	private void FacebookFailed(P31Error a_Error)
+	{
+		Debug.Log("Facebook share failed with error [" + a_Error + "].");
+		m_FacebookIsUploading = false;
+		m_FacebookLoadingParent.SetActive(false);
+	}
+
+	private byte[] TakeScreenshot()
+	{
+		byte[] l_Image = m_ScreenshotTaker.SaveScreenshot();
+		m_ScreenshotTaker.DisableCamera();
+		m_ScreenshotTaker.DisableSCTDLogo();
+		return l_Image;
+	}
+
+	private IEnumerator DoShareOnFacebook()
+	{
+		m_ScreenshotTaker.EnableCamera();
+		m_ScreenshotTaker.EnableSCTDLogo();
+		// Two frames let the screenshot camera and logo render before the capture.
+		yield return null;
+		yield return null;
+		Facebook.instance.postImage(TakeScreenshot(), "Check out my awesome defense in #SiegecraftTD Multiplayer!", FacebookImageUploadComplete);
+	}
+
+	private void FacebookImageUploadComplete(string a_Error, object a_Result)
+	{
+		m_FacebookIsUploading = false;
+		m_FacebookLoadingParent.SetActive(false);
+		if (a_Error == null)
+		{
+			HasSharedOnFacebook = true;
+			m_FacebookButtonParent.SetActive(false);
+			m_FacebookCompleteParent.SetActive(true);
+			HelperFunctions.SharedContentOnSocialMedia();
+		}
 	}
 
 	private void ShareOnTwitter()
 	{
+		if (m_TwitterIsUploading)
+		{
+			return;
+		}
+		SocialScreenManager.InitialiseTwitter();
+		m_TwitterIsUploading = true;
+		m_TwitterLoadingParent.SetActive(true);
+
+		if (TwitterAndroid.isLoggedIn())
+		{
+			StartCoroutine(DoPostOnTwitter());
+		}
+		else
+		{
+			TwitterManager.loginSucceededEvent += TwitterLoginSucceeded;
+			TwitterManager.loginFailedEvent += TwitterFailed;
+			TwitterAndroid.showLoginDialog(false);
+		}
+	}
+
+	private void TwitterLoginSucceeded(string a_Response)
+	{
+		TwitterManager.loginSucceededEvent -= TwitterLoginSucceeded;
+		TwitterManager.loginFailedEvent -= TwitterFailed;
+		StartCoroutine(DoPostOnTwitter());
+	}
+
+	private IEnumerator DoPostOnTwitter()
+	{
+		m_ScreenshotTaker.EnableCamera();
+		m_ScreenshotTaker.EnableSCTDLogo();
+		yield return null;
+		yield return null;
+		TwitterManager.requestDidFinishEvent += TwitterPostSucceeded;
+		TwitterManager.requestDidFailEvent += TwitterFailed;
+		TwitterAndroid.postStatusUpdate("Check out my awesome defense in #SiegecraftTD Multiplayer!", TakeScreenshot());
+	}
+
+	private void TwitterPostSucceeded(object a_Response)
+	{
+		TwitterManager.requestDidFinishEvent -= TwitterPostSucceeded;
+		TwitterManager.requestDidFailEvent -= TwitterFailed;
+		m_TwitterIsUploading = false;
+		HasSharedOnTwitter = true;
+		m_TwitterButtonParent.SetActive(false);
+		m_TwitterLoadingParent.SetActive(false);
+		m_TwitterCompleteParent.SetActive(true);
+		HelperFunctions.SharedContentOnSocialMedia();
+	}
+
+	private void TwitterFailed(string a_Error)
+	{
+		Debug.Log("Twitter share failed with error [" + a_Error + "].");
+		TwitterManager.loginSucceededEvent -= TwitterLoginSucceeded;
+		TwitterManager.loginFailedEvent -= TwitterFailed;
+		TwitterManager.requestDidFinishEvent -= TwitterPostSucceeded;
+		TwitterManager.requestDidFailEvent -= TwitterFailed;
+		m_TwitterIsUploading = false;
+		m_TwitterLoadingParent.SetActive(false);
 	}
 }

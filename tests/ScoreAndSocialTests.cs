@@ -61,6 +61,7 @@ public class ScoreAndSocialTests : EngineTest
 			m_Screen.m_ExperienceBar.m_Bar = m_Screen.m_ProgressBarTransform;
 			Wire(m_Screen.m_ScreenshotTaker);
 			m_Screen.m_FireworksManager.m_Fireworks = new[] { new GameObject("Firework").AddComponent<ParticleSystem>() };
+			m_Screen.m_FireworksManager.m_Fireworks[0].loop = true;
 			Wire(m_Screen.m_ChallengeFriendsChooser);
 			Wire(m_Screen.m_ChallengeFriendsChooser.m_RowToClone);
 			m_Screen.m_ButtonWidgets = new[] { m_Screen.m_ReplayButtonParent.AddComponent<UIWidget>(), m_Screen.m_ContinueButtonParent.AddComponent<UIWidget>() };

@@ -291,6 +291,7 @@ namespace UnityEngine
 			foreach (KeyValuePair<string, bool> l_Load in l_Loads) LoadScene(l_Load.Key, l_Load.Value);
 			Input.s_Down.Clear();
 			Input.s_Up.Clear();
+			Input.inputString = "";
 		}
 
 		internal static void LoadScene(string a_Name, bool a_Additive)

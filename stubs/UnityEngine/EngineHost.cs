@@ -73,6 +73,9 @@ namespace UnityEngine
 			if (!a_Held && Input.s_Held.Remove(l_Key)) Input.s_Up.Add(l_Key);
 		}
 
+		// Text typed during the next frame.
+		public static void SetInputString(string a_Typed) { Input.inputString = a_Typed ?? ""; }
+
 		public static void SetTouches(params Touch[] a_Touches) { Input.s_Touches = a_Touches ?? new Touch[0]; }
 
 		// Exceptions thrown by scripts' messages and coroutines (logged, as Unity does, and kept here).

@@ -34,6 +34,7 @@ namespace UnityEngine
 		internal static Touch[] s_Touches = new Touch[0];
 
 		public static Vector3 mousePosition { get; internal set; }
+		public static string inputString { get; internal set; } = "";
 		public static bool multiTouchEnabled { get; set; } = true;
 		public static bool anyKey { get { return s_Held.Count > 0; } }
 		public static Touch[] touches { get { return (Touch[])s_Touches.Clone(); } }

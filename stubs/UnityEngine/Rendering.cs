@@ -90,11 +90,15 @@ namespace UnityEngine
 
 namespace UnityEngine
 {
+	// Plays for its duration (in game time) unless it loops.
 	public class ParticleSystem : Component
 	{
 		public bool enableEmission = true;
-		public bool isPlaying { get; private set; }
-		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
+		public float duration = 1f;
+		public bool loop;
+		private float m_StartTime = -1f;
+		public bool isPlaying { get { return m_StartTime >= 0f && (loop || Time.time - m_StartTime < duration); } }
+		public void Play() { m_StartTime = Time.time; }
+		public void Stop() { m_StartTime = -1f; }
 	}
 }

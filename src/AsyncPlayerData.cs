@@ -1,0 +1,7 @@
+/// <summary>
+/// A player of an async game.
+/// </summary>
+public class AsyncPlayerData
+{
+	public int m_Knights;
+}
