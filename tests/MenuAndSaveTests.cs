@@ -398,17 +398,17 @@ public class MenuAndSaveTests : EngineTest
 		EngineHost.Step(5);
 		Google.analytics.logPageView("/Menu");
 		EngineHost.Step(5);
-		l_Google.SendMessage("OnApplicationPause", true);
+		EngineHost.SetApplicationPaused(true);
 		string[] l_Hits = Archived();
 		Assert.Equal(5, l_Hits.Length);
 		Assert.Contains(l_Hits, h => h.Contains("Installed_Once"));
 		Assert.Contains(l_Hits, h => h.Contains("Booted"));
 		Assert.Contains(l_Hits, h => h.Contains("utmp=%2FMenu"));
 
-		l_Google.SendMessage("OnApplicationPause", false);
+		EngineHost.SetApplicationPaused(false);
 		Assert.Empty(Archived());
 		EngineHost.Step(5);
-		l_Google.SendMessage("OnApplicationPause", true);
+		EngineHost.SetApplicationPaused(true);
 		Assert.Equal(7, Archived().Length);
 
 		Assert.Same(l_Google, Google.analytics);

@@ -316,6 +316,15 @@ namespace UnityEngine
 			}
 		}
 
+		// Sends an application message (OnApplicationPause, OnApplicationQuit) to every live script.
+		internal static void SendToAll(string a_Method, object a_Value)
+		{
+			foreach (Behaviour l_Behaviour in s_Behaviours.ToArray())
+			{
+				if (Live(l_Behaviour)) Call(l_Behaviour, a_Method, a_Value, false);
+			}
+		}
+
 		// Runs a_Build with the lifecycle held back, then wakes what it made, as a scene load does.
 		internal static void Build(Action a_Build)
 		{

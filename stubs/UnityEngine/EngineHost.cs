@@ -78,6 +78,11 @@ namespace UnityEngine
 
 		public static void SetTouches(params Touch[] a_Touches) { Input.s_Touches = a_Touches ?? new Touch[0]; }
 
+		// The app going to the background (true) or coming back (false), as the phone tells the player.
+		public static void SetApplicationPaused(bool a_Paused) { Engine.SendToAll("OnApplicationPause", a_Paused); }
+
+		public static void Quit() { Engine.SendToAll("OnApplicationQuit", null); }
+
 		// Exceptions thrown by scripts' messages and coroutines (logged, as Unity does, and kept here).
 		public static IList<Exception> Exceptions { get { return Engine.s_Exceptions; } }
 
