@@ -15,6 +15,8 @@ public abstract class EngineTest : IDisposable
 
 	protected EngineTest()
 	{
+		// Numbers are formatted as the game's players would see them in English.
+		System.Globalization.CultureInfo.CurrentCulture = System.Globalization.CultureInfo.InvariantCulture;
 		EngineHost.Reset();
 		EngineHost.SetDataPaths(AppContext.BaseDirectory, m_PersistentPath);
 		PlayerPrefs.DeleteAll();
