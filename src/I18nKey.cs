@@ -51,8 +51,9 @@ public class I18nKey
 	public Dictionary<string, object> ToJSON()
 	{
 		Dictionary<string, object> _JSON = new Dictionary<string, object>();
-		_JSON[JSON_KEY_NAME] = m_KeyName;
-		_JSON[JSON_TAG_NAME] = m_TagName;
+		// Names are never written as null, since a null value can't be read back.
+		_JSON[JSON_KEY_NAME] = m_KeyName ?? string.Empty;
+		_JSON[JSON_TAG_NAME] = m_TagName ?? string.Empty;
 		_JSON[JSON_TEXT_CASE] = m_TextCase.ToString();
 		_JSON[JSON_CHARACTER_SIZE] = (double)m_CharacterSize;
 		_JSON[JSON_CHARACTER_SPACING] = (double)m_CharacterSpacing;

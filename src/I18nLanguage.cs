@@ -37,8 +37,8 @@ public class I18nLanguage
 	public Dictionary<string, object> ToJSON()
 	{
 		Dictionary<string, object> _JSON = new Dictionary<string, object>();
-		_JSON[JSON_LANGUAGE_KEY] = m_Language;
-		_JSON[JSON_LOCALE_KEY] = m_Locale;
+		_JSON[JSON_LANGUAGE_KEY] = m_Language ?? string.Empty;
+		_JSON[JSON_LOCALE_KEY] = m_Locale ?? string.Empty;
 		return _JSON;
 	}
 

@@ -108,6 +108,24 @@ public class I18nTests : EngineTest
 	}
 
 	[Fact]
+	public void JSONReadsBackAsTypedArraysIntsAndDoubles()
+	{
+		string l_JSON = I18nManager.SerializeJSONString(new Dictionary<string, object>
+		{
+			{ "keys", new[] { new I18nKey { m_KeyName = "A" }.ToJSON() } }, { "ints", new[] { 1, 2 } }, { "mixed", new object[] { 1, "x" } },
+			{ "whole", 3 }, { "big", 5000000000L }, { "half", 0.5 },
+		}, true);
+		Dictionary<string, object> l_Read = JsonFx.Json.JsonReader.Deserialize<Dictionary<string, object>>(l_JSON);
+		Assert.IsType<Dictionary<string, object>[]>(l_Read["keys"]);
+		Assert.IsType<int[]>(l_Read["ints"]);
+		Assert.IsType<object[]>(l_Read["mixed"]);
+		Assert.IsType<int>(l_Read["whole"]);
+		Assert.IsType<long>(l_Read["big"]);
+		Assert.IsType<double>(l_Read["half"]);
+		Assert.Equal("A", new I18nKey(((Dictionary<string, object>[])l_Read["keys"])[0], s_English).m_KeyName);
+	}
+
+	[Fact]
 	public void StringForCaseConvertsEachCase()
 	{
 		Assert.Equal("HELLO WORLD", I18nManager.StringForCase("hello World", TextCase.UpperCase));
