@@ -144,8 +144,8 @@ public class ScoreScreenManager : MonoBehaviour
 	}
 	
 	/// <summary>
-	/// Removes the Twitter handlers in case the screen is destroyed while a login or post is
-	/// pending. Removing a handler that isn't subscribed does nothing.
+	/// Removes the Twitter and Facebook handlers in case the screen is destroyed while a login or
+	/// post is pending. Removing a handler that isn't subscribed does nothing.
 	/// </summary>
 	void OnDestroy()
 	{
