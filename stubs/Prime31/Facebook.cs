@@ -31,16 +31,7 @@ namespace Prime31
 
 		internal static FacebookManager Instance
 		{
-			get
-			{
-				if (s_Instance == null)
-				{
-					GameObject l_Object = new GameObject("FacebookManager");
-					DontDestroyOnLoad(l_Object);
-					s_Instance = l_Object.AddComponent<FacebookManager>();
-				}
-				return s_Instance;
-			}
+			get { return PluginAnswers.Persistent(ref s_Instance); }
 		}
 
 		internal static bool Online { get { return Application.internetReachability != NetworkReachability.NotReachable; } }

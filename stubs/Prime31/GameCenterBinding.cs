@@ -41,16 +41,7 @@ namespace Prime31
 
 		internal static GameCenterManager Instance
 		{
-			get
-			{
-				if (s_Instance == null)
-				{
-					GameObject l_Object = new GameObject("GameCenterManager");
-					DontDestroyOnLoad(l_Object);
-					s_Instance = l_Object.AddComponent<GameCenterManager>();
-				}
-				return s_Instance;
-			}
+			get { return PluginAnswers.Persistent(ref s_Instance); }
 		}
 
 		private static void Answer(Action a_Answer) { PluginAnswers.Later(a_Answer); }

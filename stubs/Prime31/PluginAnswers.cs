@@ -12,16 +12,22 @@ namespace Prime31
 		private readonly List<Action> m_Pending = new List<Action>();
 		private readonly List<Action> m_Due = new List<Action>();
 
+		// The plug-in's object that lives through scene loads, made on first use.
+		internal static T Persistent<T>(ref T a_Instance) where T : MonoBehaviour
+		{
+			if (a_Instance == null)
+			{
+				GameObject l_Object = new GameObject(typeof(T).Name);
+				DontDestroyOnLoad(l_Object);
+				a_Instance = l_Object.AddComponent<T>();
+			}
+			return a_Instance;
+		}
+
 		// Answers given in one frame are raised in the next one.
 		internal static void Later(Action a_Answer)
 		{
-			if (s_Instance == null)
-			{
-				GameObject l_Object = new GameObject("Prime31PluginAnswers");
-				DontDestroyOnLoad(l_Object);
-				s_Instance = l_Object.AddComponent<PluginAnswers>();
-			}
-			s_Instance.m_Pending.Add(a_Answer);
+			Persistent(ref s_Instance).m_Pending.Add(a_Answer);
 		}
 
 		private void Update()

@@ -22,16 +22,7 @@ namespace Prime31
 
 		internal static TwitterManager Instance
 		{
-			get
-			{
-				if (s_Instance == null)
-				{
-					GameObject l_Object = new GameObject("TwitterManager");
-					DontDestroyOnLoad(l_Object);
-					s_Instance = l_Object.AddComponent<TwitterManager>();
-				}
-				return s_Instance;
-			}
+			get { return PluginAnswers.Persistent(ref s_Instance); }
 		}
 
 		internal void Login()
