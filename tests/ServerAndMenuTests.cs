@@ -203,39 +203,31 @@ public class ServerAndMenuTests : EngineTest
 		return l_Starts;
 	}
 
+	private static MainMenuTauntAnimator MakeTaunts(float a_Delay, bool a_WithShaman)
+	{
+		MainMenuTauntAnimator l_Taunts = null;
+		EngineHost.Build(() =>
+		{
+			l_Taunts = new GameObject("Taunts").AddComponent<MainMenuTauntAnimator>();
+			if (a_WithShaman) l_Taunts.m_Shaman = Character("Shaman", out l_Taunts.m_ShamanIdle, out l_Taunts.m_ShamanTaunts).gameObject;
+			l_Taunts.m_Dragon = Character("Dragon", out l_Taunts.m_DragonIdle, out l_Taunts.m_DragonTaunts).gameObject;
+			l_Taunts.m_TauntDelayMin = a_Delay;
+		});
+		return l_Taunts;
+	}
+
 	[Fact]
 	public void ShamanAndDragonTauntInTurnsSwappingEachCycle()
 	{
-		Animation l_Shaman = Character("Shaman", out AnimationClip l_ShamanIdle, out AnimationClip[] l_ShamanTaunts);
-		Animation l_Dragon = Character("Dragon", out AnimationClip l_DragonIdle, out AnimationClip[] l_DragonTaunts);
-		EngineHost.Build(() =>
-		{
-			MainMenuTauntAnimator l_Taunts = new GameObject("Taunts").AddComponent<MainMenuTauntAnimator>();
-			l_Taunts.m_Shaman = l_Shaman.gameObject;
-			l_Taunts.m_ShamanIdle = l_ShamanIdle;
-			l_Taunts.m_ShamanTaunts = l_ShamanTaunts;
-			l_Taunts.m_Dragon = l_Dragon.gameObject;
-			l_Taunts.m_DragonIdle = l_DragonIdle;
-			l_Taunts.m_DragonTaunts = l_DragonTaunts;
-			l_Taunts.m_TauntDelayMin = 2;
-		});
-		List<string> l_Order = TauntStarts(140, l_Shaman, l_Dragon);
+		MainMenuTauntAnimator l_Taunts = MakeTaunts(2, true);
+		List<string> l_Order = TauntStarts(140, l_Taunts.m_Shaman.GetComponent<Animation>(), l_Taunts.m_Dragon.GetComponent<Animation>());
 		Assert.Equal(new[] { "DragonTaunt", "ShamanTaunt", "ShamanTaunt", "DragonTaunt" }, l_Order);
-
 	}
 
 	[Fact]
 	public void WithNoShamanTheDragonTakesBothTurns()
 	{
-		Animation l_Dragon = Character("Dragon", out AnimationClip l_DragonIdle, out AnimationClip[] l_DragonTaunts);
-		EngineHost.Build(() =>
-		{
-			MainMenuTauntAnimator l_Taunts = new GameObject("Taunts").AddComponent<MainMenuTauntAnimator>();
-			l_Taunts.m_Dragon = l_Dragon.gameObject;
-			l_Taunts.m_DragonIdle = l_DragonIdle;
-			l_Taunts.m_DragonTaunts = l_DragonTaunts;
-			l_Taunts.m_TauntDelayMin = 0.5f;
-		});
+		Animation l_Dragon = MakeTaunts(0.5f, false).m_Dragon.GetComponent<Animation>();
 		Assert.Equal(new[] { "DragonTaunt" }, TauntStarts(12, l_Dragon));
 		EngineHost.Step(6, 0.05f);
 		Assert.True(l_Dragon.IsPlaying("DragonIdle"));
