@@ -326,6 +326,16 @@ public class AsyncScoreScreenManager : MonoBehaviour
 			{
 				m_FacebookLoadingParent.SetActive(true);
 			}
+			// Removed first, so a retry after a failed login does not subscribe them twice, and every
+			// path below hears its answer. They stay subscribed until OnDestroy.
+			FacebookManager.sessionOpenedEvent -= FacebookLoggedIn;
+			FacebookManager.loginFailedEvent -= FacebookLoginFailed;
+			FacebookManager.reauthorizationSucceededEvent -= ReauthoriseSucceeded;
+			FacebookManager.reauthorizationFailedEvent -= ReautheriseFailed;
+			FacebookManager.sessionOpenedEvent += FacebookLoggedIn;
+			FacebookManager.loginFailedEvent += FacebookLoginFailed;
+			FacebookManager.reauthorizationSucceededEvent += ReauthoriseSucceeded;
+			FacebookManager.reauthorizationFailedEvent += ReautheriseFailed;
 			if(FacebookHelper.IsLoggedIn() == true)
 			{
 				if(FacebookHelper.HasPermission("publish_stream") == true)
@@ -344,12 +354,6 @@ public class AsyncScoreScreenManager : MonoBehaviour
 			else
 			{
 				Debug.Log("Not logged in - loggin in to fb now...");
-				// These handlers stay subscribed after login and are only removed in OnDestroy, so
-				// a later session-open event also triggers a reauthorise.
-				FacebookManager.sessionOpenedEvent += FacebookLoggedIn;
-				FacebookManager.loginFailedEvent += FacebookLoginFailed;
-				FacebookManager.reauthorizationSucceededEvent += ReauthoriseSucceeded;
-				FacebookManager.reauthorizationFailedEvent += ReautheriseFailed;
 				FacebookHelper.LoginWithEmailPermissions();
 			}
 		}

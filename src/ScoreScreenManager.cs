@@ -869,6 +869,17 @@ public class ScoreScreenManager : MonoBehaviour
 			if (m_FacebookLoadingParent != null)
 				m_FacebookLoadingParent.SetActive(true);
 
+			// Removed first, so a retry after a failed login does not subscribe them twice, and every
+			// path below hears its answer. They stay subscribed until OnDestroy.
+			FacebookManager.sessionOpenedEvent -= FacebookLoggedIn;
+			FacebookManager.loginFailedEvent -= FacebookLoginFailed;
+			FacebookManager.reauthorizationSucceededEvent -= ReauthoriseSucceeded;
+			FacebookManager.reauthorizationFailedEvent -= ReautheriseFailed;
+			FacebookManager.sessionOpenedEvent += FacebookLoggedIn;
+			FacebookManager.loginFailedEvent += FacebookLoginFailed;
+			FacebookManager.reauthorizationSucceededEvent += ReauthoriseSucceeded;
+			FacebookManager.reauthorizationFailedEvent += ReautheriseFailed;
+
 			if (FacebookHelper.IsLoggedIn())
 			{
 				if (FacebookHelper.HasPermission("publish_stream"))
@@ -885,16 +896,6 @@ public class ScoreScreenManager : MonoBehaviour
 			else
 			{
 				Debug.Log("Not logged in - loggin in to fb now...");
-				// Removed first, so a retry after a failed login does not subscribe them twice. They stay
-				// subscribed until OnDestroy.
-				FacebookManager.sessionOpenedEvent -= FacebookLoggedIn;
-				FacebookManager.loginFailedEvent -= FacebookLoginFailed;
-				FacebookManager.reauthorizationSucceededEvent -= ReauthoriseSucceeded;
-				FacebookManager.reauthorizationFailedEvent -= ReautheriseFailed;
-				FacebookManager.sessionOpenedEvent += FacebookLoggedIn;
-				FacebookManager.loginFailedEvent += FacebookLoginFailed;
-				FacebookManager.reauthorizationSucceededEvent += ReauthoriseSucceeded;
-				FacebookManager.reauthorizationFailedEvent += ReautheriseFailed;
 				FacebookHelper.LoginWithEmailPermissions ();
 			}
 		}

@@ -129,14 +129,41 @@ public class AsyncTests : EngineTest
 	}
 
 	[Fact]
-	public void AsyncScreenFacebookShareGetsPermissionAfterLogin()
+	public void AsyncScreenFacebookRetryAfterAFailedLoginPostsOnceAndLeavesNoHandlers()
+	{
+		AsyncScoreScreenManager l_Screen = BuildDefence();
+		l_Screen.ShowScoreScreen(true);
+		l_Screen.SendMessage("ShareOnFacebook");
+		EngineHost.Step(3);
+		Assert.False(l_Screen.m_FacebookLoadingParent.activeSelf);
+		EngineHost.SetInternetReachability(NetworkReachability.ReachableViaLocalAreaNetwork);
+		l_Screen.SendMessage("ShareOnFacebook");
+		Assert.True(EngineHost.StepUntil(() => l_Screen.m_FacebookCompleteParent.activeSelf, 20));
+		EngineHost.Step(5);
+		Assert.Contains("#SiegecraftTD Multiplayer", Facebook.posts.Single());
+
+		Object.Destroy(l_Screen.gameObject);
+		EngineHost.Step();
+		int l_LogLength = EngineHost.Log.Count;
+		FacebookHelper.LoginWithEmailPermissions();
+		EngineHost.Step(5);
+		Assert.DoesNotContain(EngineHost.Log.Skip(l_LogLength), l_Line => l_Line.Contains("Logged in to facebook!"));
+		Assert.Single(Facebook.posts);
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void AsyncScreenFacebookShareWhenSignedInWithoutPublishPermissionPostsOnce()
 	{
 		EngineHost.SetInternetReachability(NetworkReachability.ReachableViaLocalAreaNetwork);
+		FacebookHelper.LoginWithEmailPermissions();
+		EngineHost.Step(3);
 		AsyncScoreScreenManager l_Screen = BuildDefence();
 		l_Screen.ShowScoreScreen(true);
 		l_Screen.SendMessage("ShareOnFacebook");
 		Assert.True(EngineHost.StepUntil(() => l_Screen.m_FacebookCompleteParent.activeSelf, 20));
-		Assert.Contains("#SiegecraftTD Multiplayer", Facebook.posts.Single());
+		Assert.Single(Facebook.posts);
+		Assert.False(l_Screen.m_FacebookLoadingParent.activeSelf);
 	}
 
 	// ---- Tower picker

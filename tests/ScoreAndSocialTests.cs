@@ -245,6 +245,21 @@ public class ScoreAndSocialTests : EngineTest
 	}
 
 	[Fact]
+	public void FacebookShareWhenSignedInWithoutPublishPermissionPostsOnce()
+	{
+		EngineHost.SetInternetReachability(NetworkReachability.ReachableViaLocalAreaNetwork);
+		FacebookHelper.LoginWithEmailPermissions();
+		EngineHost.Step(3);
+		BuildLevel();
+		BuildScreen();
+		m_Screen.ShowScoreScreen(true);
+		m_Screen.SendMessage("ShareOnFacebook");
+		Assert.True(EngineHost.StepUntil(() => m_Screen.m_FacebookCompleteParent.activeSelf, 20));
+		Assert.Single(Facebook.posts);
+		Assert.False(m_Screen.m_FacebookLoadingParent.activeSelf);
+	}
+
+	[Fact]
 	public void AFailedFacebookLoginClearsTheBusyFlagAndSpinner()
 	{
 		BuildLevel();
