@@ -16,8 +16,13 @@ public class adv_DialogueTree : MonoBehaviour
 		}
 	}
 
+	/* GET ROOT gives the first node. A talk starts there, so each node shows its line again. */
 	public adv_DialogueNode GetRoot()
 	{
+		foreach(adv_DialogueNode t_Node in m_Nodes)
+		{
+			t_Node.Reset();
+		}
 		return GetNode(0);
 	}
 

@@ -23,7 +23,12 @@ public class DialogueTests : EngineTest
 		return new adv_DialogueNode { m_TextTag = a_Tag, m_Next = a_Next, m_SpeakerID = a_Speaker, m_AudioName = a_Audio };
 	}
 
-	private void BuildScene(bool a_WithManager = true)
+	private static adv_DialogueNode Action(string a_Action, string a_Argument, int a_Next)
+	{
+		return new adv_DialogueNode { m_Action = a_Action, m_ActionArgument = a_Argument, m_Next = a_Next };
+	}
+
+	private void BuildScene(bool a_WithManager = true, params adv_DialogueNode[] a_Nodes)
 	{
 		EngineHost.Build(() =>
 		{
@@ -44,7 +49,7 @@ public class DialogueTests : EngineTest
 			m_Tree = m_Npc.gameObject.AddComponent<adv_DialogueTree>();
 			m_Tree.m_Owner = m_Npc;
 			m_Tree.m_Identifier = "Greeting";
-			m_Tree.m_Nodes = new[] { Line("Line.Hello", 1, null, "hello"), Line("Line.Answer", -1, "Knight") };
+			m_Tree.m_Nodes = a_Nodes.Length > 0 ? a_Nodes : new[] { Line("Line.Hello", 1, null, "hello"), Line("Line.Answer", -1, "Knight") };
 			m_Farewell = m_Npc.gameObject.AddComponent<adv_DialogueTree>();
 			m_Farewell.m_Owner = m_Npc;
 			m_Farewell.m_Identifier = "Farewell";
@@ -190,11 +195,36 @@ public class DialogueTests : EngineTest
 	}
 
 	[Fact]
-	public void SwitchingTreesDoesNotCountATalk()
+	public void ATalkEndedEarlyStartsAgainFromTheFirstLine()
 	{
-		BuildScene();
-		m_Manager.StartDialogue(m_Tree);
-		adv_DialogueDialogueInterface.m_DlgInterface.m_Actions["Switch Dialogue"]("Farewell");
+		BuildScene(true, Line("Line.Hello", 1), Line("Line.Answer", 2), Line("Line.Bye", -1));
+		m_Npc.Talk();
+		m_Manager.EndDialogue();
+		m_Npc.Talk();
+		Assert.True(m_Speech.gameObject.activeSelf);
+		Assert.Equal("Who goes there?", m_Speech.m_Text.text);
+		m_Npc.Talk();
+		Assert.Equal("A friend.", m_Speech.m_Text.text);
+	}
+
+	[Fact]
+	public void ANodeSendsItsObjectiveThenTheNextLineShows()
+	{
+		BuildScene(true, Line("Line.Hello", 1), Action("Send Objective", "gate", 2), Line("Line.Answer", -1));
+		int l_Calls = 0;
+		adv_DialogueCallbackManager.m_DlgCallbackManager.AddWatch("gate", (n, b) => l_Calls += n);
+		m_Npc.Talk();
+		m_Npc.Talk();
+		Assert.Equal(1, l_Calls);
+		Assert.Equal("A friend.", m_Speech.m_Text.text);
+	}
+
+	[Fact]
+	public void ANodeSwitchesTreesWithoutCountingATalk()
+	{
+		BuildScene(true, Line("Line.Hello", 1), Action("Switch Dialogue", "Farewell", 2), Line("Line.Answer", -1));
+		m_Npc.Talk();
+		m_Npc.Talk();
 		Assert.True(m_Manager.m_InDialogue);
 		Assert.Equal("Begone!", m_Speech.m_Text.text);
 		Assert.Equal(0, m_Manager.GetCharSpeakCount("Shaman"));
