@@ -38,6 +38,12 @@ public class GameControl : MonoBehaviour
 		}
 	}
 
+	// The level is up, so the loading screen that brought it goes.
+	private void Start ()
+	{
+		LoadingScreen.ForciblyHideLoadingScreen();
+	}
+
 	private void OnDestroy ()
 	{
 		if (gameControl == this)

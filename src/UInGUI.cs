@@ -2,7 +2,7 @@ using UnityEngine;
 
 /// <summary>
 /// The in-game HUD: pause, the in-game menu, the GUI blocker, the bottom bar of items and towers, the
-/// pause buttons, and the build mode kept in prefs.
+/// pause buttons, the build mode kept in prefs, and the score screen when the game is over.
 /// </summary>
 public class UInGUI : MonoBehaviour
 {
@@ -26,6 +26,31 @@ public class UInGUI : MonoBehaviour
 	private void Awake ()
 	{
 		m_Instance = this;
+	}
+
+	private void OnEnable ()
+	{
+		GameControl.onGameOverE += OnGameOver;
+	}
+
+	private void OnDisable ()
+	{
+		GameControl.onGameOverE -= OnGameOver;
+	}
+
+	// The level's scene holds one of the two score screens.
+	private void OnGameOver (bool a_GameWon)
+	{
+		ScoreScreenManager l_ScoreScreen = (ScoreScreenManager)FindObjectOfType(typeof(ScoreScreenManager));
+		if (l_ScoreScreen != null)
+		{
+			l_ScoreScreen.ShowScoreScreen(a_GameWon);
+		}
+		AsyncScoreScreenManager l_AsyncScoreScreen = (AsyncScoreScreenManager)FindObjectOfType(typeof(AsyncScoreScreenManager));
+		if (l_AsyncScoreScreen != null)
+		{
+			l_AsyncScoreScreen.ShowScoreScreen(a_GameWon);
+		}
 	}
 
 	public static _BuildMode CurrentBuildMode

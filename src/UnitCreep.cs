@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// An enemy: it takes damage and slows, and when its health runs out it dies and pays its reward.
+/// An enemy: it walks its path, takes damage and slows, and when its health runs out it dies and pays
+/// its reward. One that reaches the path's end costs a life instead.
 /// </summary>
 public class UnitCreep : Unit
 {
@@ -9,15 +10,40 @@ public class UnitCreep : Unit
 	public float m_MoveSpeed = 3;
 	public int[] m_Reward = new int[] { 1 };
 	public string m_GooglePlayGamesAchievementID;
+	// Handed on by the spawn manager.
+	[HideInInspector]
+	public Transform[] m_Path;
 
 	private float m_Health;
 	private bool m_Dead = false;
 	private Slow m_Slow;
 	private float m_SlowEndTime;
+	private int m_NextWaypoint = 1;
 
 	private void Awake ()
 	{
 		m_Health = m_FullHealth;
+	}
+
+	private void Update ()
+	{
+		if (m_Dead || m_Path == null)
+		{
+			return;
+		}
+		if (m_NextWaypoint >= m_Path.Length)
+		{
+			m_Dead = true;
+			GameControl.PlayerLoseLife(1);
+			Destroy(gameObject);
+			return;
+		}
+		Vector3 l_Waypoint = m_Path[m_NextWaypoint].position;
+		transform.position = Vector3.MoveTowards(transform.position, l_Waypoint, MoveSpeed * Time.deltaTime);
+		if (transform.position == l_Waypoint)
+		{
+			m_NextWaypoint++;
+		}
 	}
 
 	public float Health

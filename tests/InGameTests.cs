@@ -131,6 +131,34 @@ public class InGameTests : EngineTest
 	}
 
 	[Fact]
+	public void ASlowedCreepWalksItsPathSlower()
+	{
+		UnitCreep l_Creep = MakeCreep(Vector3.zero);
+		l_Creep.m_Path = new[] { l_Creep.transform, new GameObject("End") { transform = { position = new Vector3(10, 0, 0) } }.transform };
+		l_Creep.ApplySlow(new Slow { slowFactor = 0.5f, duration = 10 });
+		EngineHost.Step(10, 0.1f);
+		Assert.Equal(1.5f, l_Creep.transform.position.x, 3);
+	}
+
+	[Fact]
+	public void TowerHitsTheNearestLiveCreepInRangeWithItsBuffedDamageAtItsInterval()
+	{
+		UnitCreep l_Far = MakeCreep(new Vector3(3, 0, 0));
+		UnitCreep l_Near = MakeCreep(new Vector3(2, 0, 0));
+		UnitCreep l_OutOfRange = MakeCreep(new Vector3(0, 0, 7));
+		UnitTower l_Tower = new GameObject("Tower").AddComponent<UnitTower>();
+		l_Tower.m_Range = 5;
+		l_Tower.m_FireInterval = 1;
+		l_Tower.Buff(new BuffStat { damageBuff = 1 });
+		EngineHost.Step(20);
+		Assert.Equal(8, l_Near.Health);
+		Assert.Equal(10, l_Far.Health);
+		Assert.Equal(10, l_OutOfRange.Health);
+		EngineHost.Step(15);
+		Assert.Equal(6, l_Near.Health);
+	}
+
+	[Fact]
 	public void PotOfGoldMultipliesRewardsUntilItEnds()
 	{
 		PotOfGoldItem l_Item = UseClone<PotOfGoldItem>(i => { i.m_Duration = 1; i.m_ResourceGainMultiplier = 2; });

@@ -19,24 +19,7 @@ public class ScoreAndSocialTests : EngineTest
 	// built and one upgraded.
 	private void BuildLevel(int a_LivesLost = 0, int a_TowersSold = 0)
 	{
-		EngineHost.Build(() =>
-		{
-			GameControl l_Control = new GameObject("GameControl").AddComponent<GameControl>();
-			l_Control.m_Resources = new[] { 100, 2 };
-			new GameObject("Spawner").AddComponent<SpawnManager>();
-			new GameObject("SuperWeapon").AddComponent<SuperWeaponManager>();
-			m_Stats = new GameObject("Stats").AddComponent<StatTracker>();
-			new GameObject("Experience").AddComponent<ExperienceManager>().m_LevelUnlockables = new[]
-			{
-				new LevelUnlockables { m_UnlockedTowers = new[] { SiegecraftTowerType.Catapult } },
-				new LevelUnlockables { m_UnlockedTowers = new[] { SiegecraftTowerType.Wall } },
-				new LevelUnlockables(),
-			};
-			UnitTower l_Catapult = new GameObject("CatapultPrefab").AddComponent<UnitTower>();
-			l_Catapult.m_SiegecraftTowerType = SiegecraftTowerType.Catapult;
-			l_Catapult.m_IconImageName = "catapult_icon";
-			new GameObject("TowerPrefabs").AddComponent<TowerPrefabManager>().m_TowerPrefabs = new[] { l_Catapult };
-		});
+		BuildLevelObjects(null);
 		for (int i = 0; i < 3; i++)
 		{
 			UnitCreep l_Creep = new GameObject("Creep").AddComponent<UnitCreep>();
@@ -49,6 +32,106 @@ public class ScoreAndSocialTests : EngineTest
 		l_Tower.CompleteBuild(true);
 		for (int i = 0; i < a_TowersSold; i++) m_Stats.m_TowersDestroyed.Add(l_Tower);
 		if (a_LivesLost > 0) GameControl.PlayerLoseLife(a_LivesLost);
+	}
+
+	// The level's objects; a_More adds its own to them in the same build.
+	private SpawnManager BuildLevelObjects(System.Action<GameControl, SpawnManager> a_More)
+	{
+		SpawnManager l_Spawner = null;
+		EngineHost.Build(() =>
+		{
+			GameControl l_Control = new GameObject("GameControl").AddComponent<GameControl>();
+			l_Control.m_Resources = new[] { 100, 2 };
+			l_Spawner = new GameObject("Spawner").AddComponent<SpawnManager>();
+			new GameObject("SuperWeapon").AddComponent<SuperWeaponManager>();
+			m_Stats = new GameObject("Stats").AddComponent<StatTracker>();
+			new GameObject("Experience").AddComponent<ExperienceManager>().m_LevelUnlockables = new[]
+			{
+				new LevelUnlockables { m_UnlockedTowers = new[] { SiegecraftTowerType.Catapult } },
+				new LevelUnlockables { m_UnlockedTowers = new[] { SiegecraftTowerType.Wall } },
+				new LevelUnlockables(),
+			};
+			UnitTower l_Catapult = new GameObject("CatapultPrefab").AddComponent<UnitTower>();
+			l_Catapult.m_SiegecraftTowerType = SiegecraftTowerType.Catapult;
+			l_Catapult.m_IconImageName = "catapult_icon";
+			new GameObject("TowerPrefabs").AddComponent<TowerPrefabManager>().m_TowerPrefabs = new[] { l_Catapult };
+			if (a_More != null) a_More(l_Control, l_Spawner);
+		});
+		return l_Spawner;
+	}
+
+	// A level to play, reached from item select with the loading screen up: 3 lives, two waves of two
+	// creeps (5 gold each) on a three-point path, a gate, and a tower beside the path if asked.
+	private LoadingScreen m_Loading;
+	private GateDestroyer m_Gate;
+
+	private SpawnManager BuildPlayableLevel(bool a_WithTower)
+	{
+		EngineHost.Build(() => m_Loading = Wire(new GameObject("LoadingScreen").AddComponent<LoadingScreen>()));
+		LoadingScreen.ShowGenericLoadingScreen();
+		GameObject l_CreepPrefab = EngineHost.Prefab(() =>
+		{
+			GameObject l_Creep = new GameObject("Creep");
+			l_Creep.AddComponent<SphereCollider>();
+			l_Creep.AddComponent<UnitCreep>().m_Reward = new[] { 5 };
+			return l_Creep;
+		});
+		SpawnManager l_Spawner = BuildLevelObjects((l_Control, l_Level) =>
+		{
+			l_Control.m_PlayerLife = 3;
+			Wire(new GameObject("UInGUI").AddComponent<UInGUI>());
+			m_Gate = Wire(new GameObject("Gate").AddComponent<GateDestroyer>());
+			m_Gate.m_DoorBrokenBits = new GameObject[0];
+			l_Level.m_Waves = new[] { new SpawnManager.Wave { m_CreepPrefab = l_CreepPrefab, m_Count = 2 }, new SpawnManager.Wave { m_CreepPrefab = l_CreepPrefab, m_Count = 2 } };
+			l_Level.m_Path = new[] { Vector3.zero, new Vector3(10, 0, 0), new Vector3(10, 0, 10) }.Select(p => new GameObject("Waypoint") { transform = { position = p } }.transform).ToArray();
+			l_Level.m_WaveNumberPopup = Wire(new GameObject("WavePopup").AddComponent<WaveNumberPopup>());
+			l_Level.m_WaveNumberPopup.m_WaveNumberLabel.m_I18nKeyName = "Scores.Points";
+			l_Level.m_WaveNumberPopup.gameObject.SetActive(false);
+			if (a_WithTower)
+			{
+				UnitTower l_Tower = new GameObject("Tower").AddComponent<UnitTower>();
+				l_Tower.transform.position = new Vector3(5, 0, 2);
+				l_Tower.m_Range = 4;
+				l_Tower.m_Damage = 5;
+				l_Tower.m_FireInterval = 0.5f;
+			}
+		});
+		BuildScreen();
+		Assert.False(m_Loading.m_LoadingScreen.activeSelf);
+		new GameObject("Helper").AddComponent<AdventureFrameworkHelper>().SendMessage("StartSpawning");
+		return l_Spawner;
+	}
+
+	[Fact]
+	public void ALevelPlaysItsWavesAndItsTowerKillsToVictory()
+	{
+		SpawnManager l_Spawner = BuildPlayableLevel(true);
+		Assert.True(l_Spawner.m_WaveNumberPopup.gameObject.activeSelf);
+		Assert.Equal("1", l_Spawner.m_WaveNumberPopup.m_WaveNumberLabel.Label.text);
+		Assert.True(EngineHost.StepUntil(() => SpawnManager.GetCurrentWave() == 1, 1000));
+		Assert.Equal("2", l_Spawner.m_WaveNumberPopup.m_WaveNumberLabel.Label.text);
+		Assert.Equal(2, m_Stats.m_UnitsKilled.Count);
+		Assert.True(EngineHost.StepUntil(() => !m_Screen.m_FailureParent.activeSelf, 1000));
+		Assert.True(m_Screen.m_VictoryParent.activeSelf);
+		Assert.Equal(4, m_Stats.m_UnitsKilled.Count);
+		Assert.Equal(120, GameControl.GetResourceVal(0));
+		Assert.Equal(3, GameControl.GetPlayerLife());
+		Assert.Empty(EngineHost.Exceptions);
+	}
+
+	[Fact]
+	public void CreepsThatReachTheEndCostALifeEachUntilTheLevelIsLost()
+	{
+		BuildPlayableLevel(false);
+		Assert.True(EngineHost.StepUntil(() => GameControl.GetPlayerLife() < 3, 1000));
+		Assert.Equal(2, GameControl.GetPlayerLife());
+		Assert.True(m_Gate.m_DoorBroken.activeSelf);
+		Assert.True(EngineHost.StepUntil(() => !m_Screen.m_VictoryParent.activeSelf, 1000));
+		Assert.True(m_Screen.m_FailureParent.activeSelf);
+		Assert.Equal(0, GameControl.GetPlayerLife());
+		Assert.Equal(1, SpawnManager.GetCurrentWave());
+		Assert.Equal(100, GameControl.GetResourceVal(0));
+		Assert.Empty(m_Stats.m_UnitsKilled);
 	}
 
 	private void BuildScreen()

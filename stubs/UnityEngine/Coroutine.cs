@@ -86,6 +86,7 @@ namespace UnityEngine
 				}
 				catch (System.Exception l_Exception)
 				{
+					Engine.s_Exceptions.Add(l_Exception);
 					Debug.LogException(l_Exception);
 					m_Done = true;
 					break;
