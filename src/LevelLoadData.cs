@@ -14,7 +14,8 @@ public class LevelLoadData
 	private const string PLAYER_PREFS_BEEN_SEEN_SUFFIX = "_BeenSeen";
 	private const string PLAYER_PREFS_PERFECT_BOOST_SUFFIX = "_PerfectBoostGained";
 
-	// Experience for each wave before the one being played (zero-based), for a win, and once a level for its first perfect win.
+	// Experience for each wave before the one being played (zero-based), for a win, and once a level
+	// for its first perfect win.
 	private const float EXPERIENCE_PER_WAVE = 50;
 	private const float EXPERIENCE_FOR_WIN = 250;
 	private const float EXPERIENCE_PERFECT_BOOST = 500;
