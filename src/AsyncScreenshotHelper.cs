@@ -66,6 +66,7 @@ public class AsyncScreenshotHelper : MonoBehaviour
 			a_DestinationWrapper.m_DetailedViewParent.transform.localPosition = a_SourceWrapper.m_DetailedViewParent.transform.localPosition;
 			
 			a_DestinationWrapper.m_SimpleViewParent.SetActive( a_SourceWrapper.m_SimpleViewParent.activeInHierarchy );
+			a_DestinationWrapper.m_DetailedViewParent.SetActive( a_SourceWrapper.m_DetailedViewParent.activeInHierarchy );
 			
 			a_DestinationWrapper.m_SimplePlayerNameLabel.text = a_SourceWrapper.m_SimplePlayerNameLabel.text;
 			a_DestinationWrapper.m_SimplePlayerRankLabel.text = a_SourceWrapper.m_SimplePlayerRankLabel.text;

@@ -56,9 +56,19 @@ public class GameCenterAsyncGameManager : MonoBehaviour
 	/// </summary>
 	private static bool				m_PlayerWasJustAuthenticated = false; // even GC messsages confirm that player was authenticated more than once per session fired - causing lots of redownloading of data and causing slowdown issues so exploiting this flag on the assumption that it will be reset to false the next frame.
 	
+	/// <summary>
+	/// Keeps only the first instance; any later copy destroys its whole GameObject.
+	/// </summary>
 	private void Awake() 
 	{
-		Destroy( gameObject );
+		if ( m_Instance == null )
+		{
+			m_Instance = this;
+		}
+		else
+		{
+			Destroy( gameObject );
+		}
 	}
 
 	private IEnumerator Start()

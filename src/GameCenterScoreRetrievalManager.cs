@@ -77,11 +77,10 @@ public class GameCenterScoreRetrievalManager : MonoBehaviour
             }
         }
         
-        // The current request is cleared before the event, so listeners always get a null request
-        // on failure.
-        m_CurrentRetrievalRequest = null;
-        
+        // As on success, listeners get the failed request with a null list, then it is cleared.
         GameCenterScoresReceivedEvent(m_CurrentRetrievalRequest, null);
+        
+        m_CurrentRetrievalRequest = null;
         
         ProcessNextRequestItemInQueue();
     }

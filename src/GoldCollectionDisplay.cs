@@ -95,13 +95,14 @@ public class GoldCollectionDisplay : MonoBehaviour
 			}
 			else
 			{
-				// PingPong over 0.5 means scale runs 1 to the pulse size and back once per pulse
-				// duration; with size 2 and duration 1, at 0.25s the scale is 1.5.
+				// PingPong of twice the elapsed fraction over 1 means scale runs 1 to the pulse size
+				// and back once per pulse duration; with size 2 and duration 1, at 0.25s the scale is
+				// 1.5.
 				m_PulseTimeElapsed += scrTimeKeeper.Instance.f_deltaTime;
 
 				float normalizedTimeElapsed = m_PulseTimeElapsed / m_PulseDuration;
 
-				float lerpValue = Mathf.PingPong(normalizedTimeElapsed, 0.5f);
+				float lerpValue = Mathf.PingPong(normalizedTimeElapsed * 2.0f, 1.0f);
 
 				float newPulseScale = Mathf.Lerp(1.0f, m_PulseSize, lerpValue);
 

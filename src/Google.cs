@@ -209,6 +209,8 @@ public sealed class Google : MonoBehaviour
 	/// Persist queue on pause, resurrect on resume
 	private void OnApplicationPause (bool didPause)
 	{
+		// An instance that Awake did not register (no tracking code or domain) stays off.
+		if (analytics != this) return;
 		if (didPause) persistQueue();
         else
         {
@@ -220,7 +222,7 @@ public sealed class Google : MonoBehaviour
 	
 	/// Associated with application exit events
 	/// Persist queue
-	public void OnApplicationExit()
+	public void OnApplicationQuit()
 	{
 		persistQueue();
 	}

@@ -223,6 +223,8 @@ public class HelperFunctions
 					// that tween alone, not the longest one. The indexer overwrites any earlier
 					// entry for the same tween.
 					m_TweenCallbackDictionary[tweensToPlay[i]] = completeCallback;
+					// Removed first so replaying a tween never adds the handler twice.
+					tweensToPlay[i].onFinished -= OnTweenComplete;
 					tweensToPlay[i].onFinished += OnTweenComplete;
 				}
 				
@@ -260,13 +262,13 @@ public class HelperFunctions
 		// Tweens not started through PlayAllTweens have no entry and are ignored here.
 		if (m_TweenCallbackDictionary.ContainsKey(tween))
 		{
-			// Notice if the callback removes the tween 
-			// it will be automatically completed as well 
-			// since it is a dictionary, with unique key constraint
-			if (m_TweenCallbackDictionary[tween] != null)
+			// The entry is removed before the callback runs, so a callback that plays the tween
+			// again keeps the entry it adds.
+			Action callback = m_TweenCallbackDictionary[tween];
+			m_TweenCallbackDictionary.Remove(tween);
+			if (callback != null)
 			{
-				m_TweenCallbackDictionary[tween]();
-				m_TweenCallbackDictionary.Remove(tween);
+				callback();
 			}
 		}
 	}

@@ -957,10 +957,9 @@ public class I18nManager
 	/// <param name="a_DoAssetRefresh">Not used.</param>
 	public static void DeleteKey(I18nKey a_KeyToDelete, bool a_DoAssetRefresh = true)
 	{
-		// This uses reference equality against the loaded keys, so the key must come from
-		// m_AllKeys and not be a copy with the same name. m_AllKeys must also be loaded first, or
-		// this throws.
-		if (m_AllKeys.Contains(a_KeyToDelete))
+		// The key is looked up by name among the loaded keys, so a copy with the same name is found
+		// too. With no keys loaded it is reported missing.
+		if (m_AllKeys != null && m_AllKeys.Exists(_AKey => _AKey.m_KeyName == a_KeyToDelete.m_KeyName))
 		{
 			List<I18nLanguage> _Languages = GetAllAvailableLanguages();
 			foreach (I18nLanguage _Language in _Languages)
@@ -1037,12 +1036,12 @@ public class I18nManager
 					//set the key to the very first one if we are deleting it ...
 					if (_Keys[i].m_TagName == a_TagToDelete.m_TagName)
 					{					
-						// A key whose tag is removed is pointed at the first tag of the currently
-						// loaded set. This throws if no tags are loaded or the set is empty. These
-						// changed keys are not saved before the keys are reloaded below.
-						_Keys[i].m_TagName = m_AllTags[0].m_TagName;
+						// A key whose tag is removed is pointed at the first remaining tag of this
+						// language. This throws if the language has no tags left.
+						_Keys[i].m_TagName = _Tags[0].m_TagName;
 					}
 				}
+				SaveKeys(_Language, _Keys, false);
 			}
 			else
 			{
@@ -1051,8 +1050,7 @@ public class I18nManager
 			
 			//now we need to make sure all languages point to the same keys as the chosen language
 			List<I18nKey> _AllKeysForOtherLanguage = LoadKeys(_Language, false);
-			// Both lists are reloaded from the bundled resources, so key changes made in memory
-			// above are not part of this sync.
+			// Both lists are reloaded from the bundled resources, which hold the keys saved above.
 			List<I18nKey> _AllKeysForTargetLanguage = LoadKeys(a_Language, false);
 			SaveKeysTagReferenceOnly(_Language, _AllKeysForOtherLanguage, _AllKeysForTargetLanguage, false);
 		}

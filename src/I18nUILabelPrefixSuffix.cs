@@ -86,9 +86,10 @@ public class I18nUILabelPrefixSuffix : I18nBaseText
     {
         get
         {
-            // As with FloatValue, a failed parse yields 0, not int.MinValue.
+            // As with FloatValue, a failed parse yields 0, not int.MinValue. Group separators are
+            // allowed, since the setter's "N0" adds them.
             int textToInt = int.MinValue;
-            int.TryParse(Text, out textToInt);
+            int.TryParse(Text, System.Globalization.NumberStyles.Integer | System.Globalization.NumberStyles.AllowThousands, null, out textToInt);
             return textToInt;
         }
         set

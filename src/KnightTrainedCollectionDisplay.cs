@@ -132,7 +132,7 @@ public class KnightTrainedCollectionDisplay : MonoBehaviour
 				float normalizedTimeElapsed = m_PulseTimeElapsed / m_PulseDuration;
 
 				// One full grow-and-shrink per pulse duration, from 1 up to the pulse size.
-				float lerpValue = Mathf.PingPong(normalizedTimeElapsed, 0.5f);
+				float lerpValue = Mathf.PingPong(normalizedTimeElapsed * 2.0f, 1.0f);
 
 				float newPulseScale = Mathf.Lerp(1.0f, m_PulseSize, lerpValue);
 

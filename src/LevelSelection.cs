@@ -57,7 +57,10 @@ public class LevelSelection : MonoBehaviour
         if (!m_LevelLoadData.LevelIsUnlocked)
         {
             m_ParentGameobject.SetActive(false);
-            m_LevelSelectionIcons.m_LevelNameParent.SetActive(false);
+            if (m_LevelSelectionIcons != null)
+            {
+                m_LevelSelectionIcons.m_LevelNameParent.SetActive(false);
+            }
             HidePathImmediately();
         }
         else
@@ -146,6 +149,9 @@ public class LevelSelection : MonoBehaviour
     {
         GameCenterAsyncGameManager.NewGameCenterPlayerDataReceived -= ShowFriendsOnThisLevel;
         GameCenterAsyncRankingManager.NewScoreDataReceived -= ShowFriendsOnThisLevel;
+
+        // Disabling stops a waiting reload, so the next event after re-enabling starts a new one.
+        m_TimeUntilNextFriendReload = -1.0f;
     }
 
     /// <summary>

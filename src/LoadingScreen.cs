@@ -100,9 +100,9 @@ public class LoadingScreen : MonoBehaviour
         {
             return GetCurrentLoadingPercentage((int)loadingStage, amountComplete, totalAmount);
         }
-        // In a database update the raw ratio is used directly, with no guard against totalAmount
-        // being zero.
-        return amountComplete / (float)totalAmount;
+        // In a database update the raw ratio is used directly; a totalAmount of 0 counts as no
+        // progress.
+        return totalAmount != 0 ? amountComplete / (float)totalAmount : 0.0f;
     }
 
     /// <summary>
@@ -201,16 +201,22 @@ public class LoadingScreen : MonoBehaviour
         }
 
         // Stage callbacks and progress providers are cleared once every outstanding ticket is
-        // returned; the screen hides only after LoadingGameSetup.
+        // returned, before the stage callbacks run, so a next stage that they start keeps its own;
+        // the screen hides only after LoadingGameSetup.
         if (m_RemainingCallbacks.Count == 0)
         {
-            LoadingStageCompleteCallbackEvent(m_CurrentLoadingStage);
+            LoadingScreen.LoadingStage completedStage = m_CurrentLoadingStage;
+            System.Action<LoadingStage> stageCompleteCallback = LoadingStageCompleteCallback;
             LoadingStageCompleteCallback = null;
             LoadingProgress = null;
             m_CurrentDatabaseUpdateLoadingStage = DatabaseUpdateLoadingStage.Count;
+            if (stageCompleteCallback != null)
+            {
+                stageCompleteCallback(completedStage);
+            }
 
             // If we are at the end, we need to finish everything up
-            if (m_CurrentLoadingStage == LoadingScreen.LoadingStage.LoadingGameSetup)
+            if (completedStage == LoadingScreen.LoadingStage.LoadingGameSetup)
             {
                 Debug.Log("All loading is complete - hiding the loading screen now!");
                 LoadingFullyCompleteCallbackEvent();

@@ -6,7 +6,9 @@ public class RC2EncryptDecrypt
 	private int m_KeyX;
 	private int m_KeyY;
 	private char[] m_State = new char[256];
-	private System.Text.ASCIIEncoding m_TextConverter = new System.Text.ASCIIEncoding();
+	// Latin-1 maps each byte 0-255 to one character and back, so ciphertext strings keep bytes
+	// above 127.
+	private System.Text.Encoding m_TextConverter = System.Text.Encoding.GetEncoding("iso-8859-1");
 	
 	public RC2EncryptDecrypt(string a_Key)
 	{

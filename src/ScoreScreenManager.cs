@@ -288,9 +288,11 @@ public class ScoreScreenManager : MonoBehaviour
 			}
 			
 			InitialiseExperienceBarAndAddExperience();
-			InitialiseFadeScoreDetails();
 			
 		}
+		
+		// The breakdown fades with or without async game data, so its widgets are set up either way.
+		InitialiseFadeScoreDetails();
 		
 		// Update the score labels
 		m_GoldRemainingLabel.IntValue = GameControl.GetResourceVal(0);

@@ -20,9 +20,12 @@ public class SocialScreenManager : MonoBehaviour
     void Awake()
     {
         InitialiseTwitter();
-        
-        // Attached in Awake but removed in OnDisable, so after the screen is disabled once,
-        // reopening it does not attach them again.
+    }
+
+    // Attached each time the screen opens and removed in OnDisable, so reopening it after the
+    // credits attaches them again.
+    void OnEnable()
+    {
         TwitterManager.requestDidFinishEvent += TwitterRequestFinished;
         TwitterManager.requestDidFailEvent += TwitterRequestFailed;
 

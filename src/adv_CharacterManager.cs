@@ -153,8 +153,11 @@ public class adv_CharacterManager : MonoBehaviour
                 }
                 catch{}
 
-                bool m_GoodGuy = true;
-                bool.TryParse(m_GoodGuyString, out m_GoodGuy);
+                bool m_GoodGuy;
+                if(!bool.TryParse(m_GoodGuyString, out m_GoodGuy))
+                {
+                    m_GoodGuy = true;
+                }
                 
                 adv_CharacterData m_CharData = new adv_CharacterData(m_ID, m_Tag, m_MaterialName, m_GoodGuy);
 

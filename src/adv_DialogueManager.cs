@@ -362,7 +362,7 @@ public class adv_DialogueManager : adv_DialogueInterfaceType
 		if(t_Database != null)
 		{
 			AudioClip sound = t_Database.GetSound(a_Name);
-			if(sound != null)
+			if(sound != null && m_AudioSource != null)
 			{
 				// The user's voice setting, defaulting to 1, is scaled by the master volume. For
 				// example 0.5 * 0.8 = 0.4.

@@ -69,6 +69,14 @@ public class FrontEndTests : EngineTest
 		Assert.Equal(LoadingScreen.LoadingStage.LoadingGameSetup, l_Stages.Last());
 		Assert.Equal(1, l_Full);
 		Assert.False(l_Screen.m_LoadingScreen.activeSelf);
+
+		int l_Next = -1;
+		LoadingScreen.NotifyLoadingComplete(LoadingScreen.ShowStandardLoadingScreen(LoadingScreen.LoadingStage.LoadingResources,
+			s => l_Next = LoadingScreen.ShowStandardLoadingScreen(LoadingScreen.LoadingStage.LoadingGameSetup, l_Stages.Add)));
+		Assert.True(l_Screen.m_LoadingScreen.activeSelf);
+		LoadingScreen.NotifyLoadingComplete(l_Next);
+		Assert.Equal(3, l_Stages.Count);
+		Assert.False(l_Screen.m_LoadingScreen.activeSelf);
 	}
 
 	[Fact]
@@ -114,6 +122,10 @@ public class FrontEndTests : EngineTest
 		HelperFunctions.PlayAllTweens(new UITweener[] { null }, () => l_Called++);
 		HelperFunctions.PlayAllTweens(null, () => l_Called++);
 		Assert.Equal(3, l_Called);
+
+		HelperFunctions.PlayAllTweens(new UITweener[] { l_Short }, () => HelperFunctions.PlayAllTweens(new UITweener[] { l_Short }, () => l_Called++));
+		EngineHost.Step(5);
+		Assert.Equal(4, l_Called);
 	}
 
 	[Fact]
@@ -560,6 +572,10 @@ public class FrontEndTests : EngineTest
 		Assert.Equal(new byte[] { 1, 2, 250 }, GameCenterAsyncGameManager.LoadMatchDataLocally("M1"));
 		Assert.Null(GameCenterAsyncGameManager.LoadMatchDataLocally("M2"));
 		Assert.Empty(Object.FindObjectsOfType<GameCenterAsyncGameManager>());
+
+		new GameObject("GameCenter").AddComponent<GameCenterAsyncGameManager>();
+		GameCenterAsyncGameManager.AddGameCenterPlayer(new GameCenterPlayer { playerId = "G:3", alias = "Cy" });
+		Assert.Equal("Cy", GameCenterAsyncGameManager.GetAllGameCenterPlayerData().Single().alias);
 	}
 
 	[Fact]

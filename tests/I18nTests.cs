@@ -72,6 +72,7 @@ public class I18nTests : EngineTest
 		});
 		l_Label.IntValue = 12345;
 		Assert.Equal("Player: 12,345 Points", l_Label.Label.text);
+		Assert.Equal(12345, l_Label.IntValue);
 	}
 
 	[Theory]
@@ -215,6 +216,7 @@ public class I18nTests : EngineTest
 
 		I18nManager.AddNewKey(new I18nKey { m_KeyName = "New.Key", m_TagName = "Player" });
 		I18nManager.AddNewTag(new I18nTag("New.Tag", "a=b", "English", "en_US"), s_English);
+		I18nManager.AddNewKey(new I18nKey { m_KeyName = "Tagged.Key", m_TagName = "New.Tag" });
 		Assert.Equal("Player", I18nManager.LoadKeys(s_English, false).First(k => k.m_KeyName == "New.Key").m_TagName);
 		Assert.Equal("a=b", I18nManager.LoadTags(s_English, false).First(t => t.m_TagName == "New.Tag").m_Text);
 
@@ -223,6 +225,7 @@ public class I18nTests : EngineTest
 		I18nManager.DeleteTag(I18nManager.GetI18nTag("New.Tag"), s_English);
 		Assert.DoesNotContain(I18nManager.LoadKeys(s_English, false), k => k.m_KeyName == "New.Key");
 		Assert.DoesNotContain(I18nManager.LoadTags(s_English, false), t => t.m_TagName == "New.Tag");
+		Assert.Equal(I18nManager.LoadTags(s_English, false)[0].m_TagName, I18nManager.LoadKeys(s_English, false).First(k => k.m_KeyName == "Tagged.Key").m_TagName);
 
 		I18nLanguage l_German = new I18nLanguage("German", "de_DE");
 		I18nManager.AddNewLanguage(l_German, s_English);

@@ -410,6 +410,9 @@ public class MenuAndSaveTests : EngineTest
 		EngineHost.Step(5);
 		EngineHost.SetApplicationPaused(true);
 		Assert.Equal(7, Archived().Length);
+		EngineHost.SetApplicationPaused(false);
+		EngineHost.Quit();
+		Assert.Equal(9, Archived().Length);
 
 		Assert.Same(l_Google, Google.analytics);
 		GameObject l_Second = MakeAnalytics().gameObject;

@@ -10,6 +10,10 @@ public class RC2EncryptDecryptTests
 		Assert.NotEqual(l_Plain, l_Cipher);
 		Assert.Equal(l_Plain, new RC2EncryptDecrypt("secret key").decrypt(l_Cipher));
 		Assert.NotEqual(l_Plain, new RC2EncryptDecrypt("other key").decrypt(l_Cipher));
+
+		string l_CipherText = new RC2EncryptDecrypt("secret key").encryptToString("Hello, world! 12345");
+		Assert.Contains(l_CipherText, c => c > 127);
+		Assert.Equal("Hello, world! 12345", new RC2EncryptDecrypt("secret key").decryptToString(l_CipherText));
 	}
 
 	[Fact]

@@ -245,9 +245,12 @@ public class ScoreAndSocialTests : EngineTest
 		Assert.False(m_Screen.m_ExperienceGainParticleSystem.enableEmission);
 	}
 
-	[Fact]
-	public void BreakdownRowsCrossFadeInTurn()
+	[Theory]
+	[InlineData(false)]
+	[InlineData(true)]
+	public void BreakdownRowsCrossFadeInTurn(bool a_WithAsyncData)
 	{
+		GameLevelAsyncManager.m_AsyncGameData = a_WithAsyncData ? new AsyncGameData() : null;
 		BuildLevel();
 		BuildScreen();
 		m_Screen.ShowScoreScreen(true);
@@ -415,6 +418,8 @@ public class ScoreAndSocialTests : EngineTest
 		SocialScreenManager l_Social = null;
 		EngineHost.Build(() => l_Social = Wire(new GameObject("Social").AddComponent<SocialScreenManager>()));
 		l_Social.m_CreditsParent.SetActive(false);
+		l_Social.SendMessage("ShowCredits");
+		l_Social.gameObject.SetActive(true);
 		l_Social.SendMessage("FacebookBlowfish");
 		Assert.Equal("http://www.facebook.com/exampleteam", EtceteraAndroid.shownWebViews.Last());
 		l_Social.SendMessage("FacebookLorriTec");
