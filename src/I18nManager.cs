@@ -588,8 +588,7 @@ public class I18nManager
 				Debug.LogWarning("Language dict is null from JSON dictionary! JsonString:\n" + a_JSONKeysString);
 			}
 
-			Dictionary<string, object>[] _KeysDicts = null;
-			_KeysDicts = GetValueFromDict<Dictionary<string, object>[]>(_RawKeys, "keys", null, true);
+			Dictionary<string, object>[] _KeysDicts = GetValueFromDict<Dictionary<string, object>[]>(_RawKeys, "keys", null, true);
 			
 			if (_KeysDicts != null)
 			{
@@ -667,13 +666,13 @@ public class I18nManager
 			I18nTag _Tag = a_Tags[i];
 			//replace the separating character in the text with its representative char sequence.
 			string _TagString = _Tag.m_Text;
-			string _SeparatingChar = '=' + string.Empty;
+			string _SeparatingChar = I18nTag.I18N_TAG_SEPARATING_CHAR + string.Empty;
 			// '=' in the text is saved as "_EQ_" so the loader does not take it as a name
 			// separator. Text that already holds "_EQ_" comes back as '=' when loaded.
 			_TagString = _TagString.Replace(_SeparatingChar, I18nTag.I18N_TAG_REPRESENTS_SEPARATING_CHAR);
 			
 			_Builder.Append(_Tag.m_TagName);
-			_Builder.Append('=');
+			_Builder.Append(I18nTag.I18N_TAG_SEPARATING_CHAR);
 			_Builder.Append(_TagString);
 			// Lines are split by '\n' only, and there is no newline after the last line. Text with
 			// embedded newlines is read back as continuation lines of the same tag.
@@ -773,8 +772,8 @@ public class I18nManager
 				// Every '=' splits the line, so the tag name is the text before the first '='.
 				// Later parts are joined back without the '=' between them, which is why a literal
 				// '=' in text must be saved as "_EQ_".
-				string[] _TokensByEquals = _TextLines[i].Split(new char[] {'='});
-				string _SeparatingChar = '=' + string.Empty;
+				string[] _TokensByEquals = _TextLines[i].Split(new char[] {I18nTag.I18N_TAG_SEPARATING_CHAR});
+				string _SeparatingChar = I18nTag.I18N_TAG_SEPARATING_CHAR + string.Empty;
 				// A line with at least one '=' starts a new tag. Example: "Hi=Hello" gives tag
 				// "Hi" with text "Hello".
 				if (_TokensByEquals.Length > 1)

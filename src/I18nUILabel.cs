@@ -56,13 +56,13 @@ public class I18nUILabel : I18nBaseText
 
 	public override void UpdateText()
 	{
-		// A null key shows the literal "I18N_NULL_KEY" so an unconfigured label is visible on
+		// A null key shows I18nManager.NULL_KEY_STRING so an unconfigured label is visible on
 		// screen instead of blank.
 		string translatedString = string.Empty;
 
 		if(m_I18nKey == null)
 		{
-			 translatedString = "I18N_NULL_KEY";
+			 translatedString = I18nManager.NULL_KEY_STRING;
 			Debug.LogError("I18n Key not configured for I18nUILabel [" + this.gameObject + "]!", this.gameObject);
 		}
 		else
@@ -70,7 +70,7 @@ public class I18nUILabel : I18nBaseText
 			translatedString = I18nManager.GetTranslatedString(m_I18nKey);
 		}
 
-		if(translatedString == "I18N_NULL_TAG")
+		if(translatedString == I18nManager.NULL_TAG_STRING)
 		{
 			Debug.LogError("TAG Not configured for this I18nUILabel!", this.gameObject);
 		}

@@ -167,13 +167,13 @@ public class I18nUILabelPrefixSuffix : I18nBaseText
 		string suffixString = I18nManager.GetTranslatedString(m_SuffixTag, textCase);
 		
 		// Missing tags collapse to empty strings so the other parts still show.
-		if(prefixString == "I18N_NULL_TAG")
+		if(prefixString == I18nManager.NULL_TAG_STRING)
 		{
 			Debug.Log("Prefix tag is null!");
 			prefixString = string.Empty;
 		}
 		
-		if(suffixString == "I18N_NULL_TAG")
+		if(suffixString == I18nManager.NULL_TAG_STRING)
 		{
 			Debug.Log("Suffix tag is null!");
 			suffixString = string.Empty;
