@@ -104,7 +104,7 @@ public class KillAchievementTracker : MonoBehaviour
 					else
 					{
 						// Converts percent to kills: 37.5% of 1000 gives 375.
-						cloudKillCount = Mathf.RoundToInt((float)TOTAL_NUM_KILLS_NEEDED * (achievement.percentComplete / 100));
+						cloudKillCount = Mathf.RoundToInt(TOTAL_NUM_KILLS_NEEDED * (achievement.percentComplete / 100));
 					}
 
 					int localKillCount = GetNumKillsForAchievement(achievement.identifier);

@@ -26,10 +26,10 @@ public class TowerBuffItem : BaseItem
 		UnitTower[] builtTowers = GetAllBuiltTowers();
 
         foreach (UnitTower tower in builtTowers)
-				{
+        {
             tower.Buff(m_BuffStat);
-				}
-			}
+        }
+	}
 
 	private void OnTowerBuilt(UnitTower tower, bool isUpgrade)
 	{
