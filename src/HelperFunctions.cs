@@ -133,11 +133,11 @@ public class HelperFunctions
 			// set below. Tween types other than position, scale and rotation are only disabled.
 			tweenItem.enabled = false;
 			if (tweenItem is TweenPosition) {
-				(tweenItem as UITweener).transform.localPosition = (tweenItem as TweenPosition).to;
+				tweenItem.transform.localPosition = (tweenItem as TweenPosition).to;
 			} else if(tweenItem is TweenScale) {
-				(tweenItem as UITweener).transform.localScale = (tweenItem as TweenScale).to;
+				tweenItem.transform.localScale = (tweenItem as TweenScale).to;
 			} else if(tweenItem is TweenRotation) {
-				(tweenItem as UITweener).transform.localEulerAngles = (tweenItem as TweenRotation).to;
+				tweenItem.transform.localEulerAngles = (tweenItem as TweenRotation).to;
 			}else {
 				
 			}
@@ -159,11 +159,11 @@ public class HelperFunctions
 			// them.
 			tween.enabled = false;
 			if (tween is TweenPosition) {
-				(tween as UITweener).transform.localPosition = (tween as TweenPosition).from;
+				tween.transform.localPosition = (tween as TweenPosition).from;
 			} else if(tween is TweenScale) {
-				(tween as UITweener).transform.localScale = (tween as TweenScale).from;
+				tween.transform.localScale = (tween as TweenScale).from;
 			} else if(tween is TweenRotation) {
-				(tween as UITweener).transform.localEulerAngles = (tween as TweenRotation).from;
+				tween.transform.localEulerAngles = (tween as TweenRotation).from;
 			} else if (tween is TweenColor)
 			{
 				// GetComponentInChildren also checks this object, so a widget on the tween's own
@@ -624,23 +624,17 @@ public class HelperFunctions
 		 
 		long endValue = 65535;
 		
-		long score1 = 0;
-		long score2 = 0;
-		long score3 = 0;
-		long score4 = 0;
-		long score5 = 0;
-		
-		score1 = a_Context & endValue;
+		long score1 = a_Context & endValue;
 		a_Context >>= 16;
-		score2 = a_Context & endValue;
+		long score2 = a_Context & endValue;
 		a_Context >>= 16;
-		score3 = a_Context & endValue;
+		long score3 = a_Context & endValue;
 		a_Context >>= 16;
-		score4 = a_Context & endValue;
+		long score4 = a_Context & endValue;
 
 		
 		// score 5 is computed from the other scores
-		score5 = a_GroupScore - score1 - score2 - score3 - score4;
+		long score5 = a_GroupScore - score1 - score2 - score3 - score4;
 		
 		if (a_Index == 0)
 		{

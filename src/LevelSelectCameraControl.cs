@@ -254,11 +254,11 @@ public class LevelSelectCameraControl : MonoBehaviour
         else if (m_Momentum > 0.01f || m_Momentum < -0.01f)
         {
             // Apply momentum
-            Vector2 schmoo = new Vector2(m_Momentum, 0f);
-            // SpringDampen returns this frame's displacement and decays schmoo in place; the
+            Vector2 momentum = new Vector2(m_Momentum, 0f);
+            // SpringDampen returns this frame's displacement and decays momentum in place; the
             // remaining value becomes the new momentum.
-            thisT.localPosition += (Vector3)NGUIMath.SpringDampen(ref schmoo, 9f, delta);
-            m_Momentum = schmoo.x;
+            thisT.localPosition += (Vector3)NGUIMath.SpringDampen(ref momentum, 9f, delta);
+            m_Momentum = momentum.x;
             if (!ConstrainToBounds(m_DragEffect == UIDragObject.DragEffect.None))
             {
                 SpringPosition sp = GetComponent<SpringPosition>();
@@ -271,11 +271,11 @@ public class LevelSelectCameraControl : MonoBehaviour
         }
 
         //Perform return-to-normal behaviour on the momentum to get it back to 0
-        Vector2 restingSchmoo = new Vector2(m_Momentum, 0f);
+        Vector2 restingMomentum = new Vector2(m_Momentum, 0f);
         // With momentum under 0.01 the result is discarded; this only keeps decaying it towards
         // zero.
-        NGUIMath.SpringDampen(ref restingSchmoo, 9f, delta);
-        m_Momentum = restingSchmoo.x;
+        NGUIMath.SpringDampen(ref restingMomentum, 9f, delta);
+        m_Momentum = restingMomentum.x;
     }
 
     #region Virtual Touch Handling

@@ -121,8 +121,7 @@ public class LevelSelectScreenManager : MonoBehaviour
     /// </summary>
     public void UnlockAllLevelsCheat(GameObject a_Root = null)
     {
-        bool canCheat = false;
-        canCheat = jalvibexBuildHelper.HasDefine("CHEATS_ENABLED");
+        bool canCheat = jalvibexBuildHelper.HasDefine("CHEATS_ENABLED");
 
         if (canCheat)
         {

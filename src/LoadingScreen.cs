@@ -91,7 +91,7 @@ public class LoadingScreen : MonoBehaviour
     }
 
     private static int NUM_STAGES { get { return (int)LoadingStage.Count; } }
-    private static float STAGE_STEP_AMOUNT { get { return (float)(1.0f / NUM_STAGES); } }
+    private static float STAGE_STEP_AMOUNT { get { return 1.0f / NUM_STAGES; } }
     private static float m_LastStageFinishedLoadingPoint = 0.0f;
     
     private static float GetCurrentLoadingPercentage(LoadingStage loadingStage, LoadingScreen.DatabaseUpdateLoadingStage databaseLoadingStage, float amountComplete, float totalAmount)
@@ -102,7 +102,7 @@ public class LoadingScreen : MonoBehaviour
         }
         // In a database update the raw ratio is used directly; a totalAmount of 0 counts as no
         // progress.
-        return totalAmount != 0 ? amountComplete / (float)totalAmount : 0.0f;
+        return totalAmount != 0 ? amountComplete / totalAmount : 0.0f;
     }
 
     /// <summary>
@@ -114,7 +114,7 @@ public class LoadingScreen : MonoBehaviour
         float singleStagePercentage = 0.0f;
         if (totalAmount != 0)
         {
-            singleStagePercentage = amountComplete / (float)totalAmount;
+            singleStagePercentage = amountComplete / totalAmount;
         }
 
         // Taking the minimum with the last finished point lets a stage's band start earlier so the
