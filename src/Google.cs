@@ -523,20 +523,18 @@ public sealed class Google : MonoBehaviour
 	/// Calculate the domain hash from the domain.
 	private void calculateDomainHash()
 	{
-		int value = 1;
+		int value = 0;
 		
-        int num2 = 0;
-        value = 0;
+        int highBits = 0;
         
         for (int i = domain.Length - 1; i >= 0; i--)
         {
             // Walks the domain from last to first character, building the hash within 28 bits.
             char c = char.Parse(domain.Substring(i, 1));
-            int num4 = c;
-            value = ((value << 6) & 0xfffffff) + num4 + (num4 << 14);
+            value = ((value << 6) & 0xfffffff) + c + (c << 14);
             // The top seven bits of the 28 are folded back into the low bits.
-            num2 = value & 0xfe00000;
-            value = (num2 != 0) ? (value ^ (num2 >> 0x15)) : value;
+            highBits = value & 0xfe00000;
+            value = (highBits != 0) ? (value ^ (highBits >> 0x15)) : value;
         }
 		
         _domainHash = value;

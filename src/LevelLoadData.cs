@@ -10,9 +10,9 @@ using UnityEngine;
 public class LevelLoadData
 {
 	private const string PLAYER_PREFS_LEVEL_PREFIX = "PprefsLevel";
-	private const string PLAYER_PREFS_SCORE_SUFFIX = "_Score";
-	private const string PLAYER_PREFS_BEEN_SEEN_SUFFIX = "_BeenSeen";
-	private const string PLAYER_PREFS_PERFECT_BOOST_SUFFIX = "_PerfectBoostGained";
+	public const string PLAYER_PREFS_SCORE_SUFFIX = "_Score";
+	public const string PLAYER_PREFS_BEEN_SEEN_SUFFIX = "_BeenSeen";
+	public const string PLAYER_PREFS_PERFECT_BOOST_SUFFIX = "_PerfectBoostGained";
 
 	// Experience for each wave before the one being played (zero-based), for a win, and once a level
 	// for its first perfect win.

@@ -81,9 +81,9 @@ public class SettingsScreenManager : MonoBehaviour
 
     public void HideSettingsScreen()
     {
-        // The enum is compared as an integer, so this relies on Low < Medium < High < Ultra in
+        // The enum values are compared in order, so this relies on Low < Medium < High < Ultra in
         // declaration order. Only a drop in quality is committed here.
-        if((int) JALVIBEXQuality.CurrentQualityLevel < (int) JALVIBEXQuality.PrevQualityLevel)
+        if(JALVIBEXQuality.CurrentQualityLevel < JALVIBEXQuality.PrevQualityLevel)
         {
             Debug.Log("You reduced your quality settings - applying immediately.");
             JALVIBEXQuality.SetGraphicsChangeCompletedSuccessfully();
@@ -263,9 +263,9 @@ public class SettingsScreenManager : MonoBehaviour
         {
             string levelIDTag = LevelLoadData.GetSecurePlayerPrefsTagForLevelID(i);
             SecurePlayerPrefsiCloud.DeleteKey(levelIDTag);
-            SecurePlayerPrefsiCloud.DeleteKey(levelIDTag + "_Score");
-            SecurePlayerPrefsiCloud.DeleteKey(levelIDTag + "_BeenSeen");
-            SecurePlayerPrefsiCloud.DeleteKey(levelIDTag + "_PerfectBoostGained");
+            SecurePlayerPrefsiCloud.DeleteKey(levelIDTag + LevelLoadData.PLAYER_PREFS_SCORE_SUFFIX);
+            SecurePlayerPrefsiCloud.DeleteKey(levelIDTag + LevelLoadData.PLAYER_PREFS_BEEN_SEEN_SUFFIX);
+            SecurePlayerPrefsiCloud.DeleteKey(levelIDTag + LevelLoadData.PLAYER_PREFS_PERFECT_BOOST_SUFFIX);
         }
 
         // Also do experience
@@ -330,7 +330,7 @@ public class SettingsScreenManager : MonoBehaviour
         if (JALVIBEXQuality.IsLowPerformanceDevice())
         {
             m_VideoModeCheckbox.isChecked = false;
-                return;
+            return;
         }
     }
 

@@ -420,50 +420,50 @@ public class SiegecraftTDGameSave
 		// The JSON reader may hand back int, long, float or double for the same number, so each is
 		// tried in turn. A stored int.MinValue is indistinguishable from "absent" here and ends up
 		// as a_DefaultValue.
-		int value = (int)GetValueFromDict(a_Dict, a_Key, int.MinValue); // int
-		if (value == int.MinValue)
+		int intValue = GetValueFromDict(a_Dict, a_Key, int.MinValue);
+		if (intValue == int.MinValue)
 		{
-			long value2 = (long)GetValueFromDict(a_Dict, a_Key, long.MinValue); // long
-			if (value2 == long.MinValue)
+			long longValue = GetValueFromDict(a_Dict, a_Key, long.MinValue);
+			if (longValue == long.MinValue)
 			{
-				float value3 = (float)GetValueFromDict(a_Dict, a_Key, float.NaN); // float
-				if (float.IsNaN(value3))
+				float floatValue = GetValueFromDict(a_Dict, a_Key, float.NaN);
+				if (float.IsNaN(floatValue))
 				{
-					double value4 = (double)GetValueFromDict(a_Dict, a_Key, double.NaN); // double
-					if (double.IsNaN(value4))
+					double doubleValue = GetValueFromDict(a_Dict, a_Key, double.NaN);
+					if (double.IsNaN(doubleValue))
 					{
 						return a_DefaultValue;
 					}
 					// Casting truncates toward zero, e.g. 3.9 becomes 3.
-					return (int)value4;
+					return (int)doubleValue;
 				}
-				return (int)value3;
+				return (int)floatValue;
 			}
-			return (int)value2;
+			return (int)longValue;
 		}
-		return value;
+		return intValue;
 	}
 	
 	private float GetFloatValueFromDict(Dictionary<string, object> a_Dict, string a_Key, float a_DefaultValue)
 	{
 		// This tries double, then float, then int. A stored int.MinValue is treated as absent and
 		// gives the default.
-		double value = (double)GetValueFromDict(a_Dict, a_Key, double.NaN); // double
-		if (double.IsNaN(value))
+		double doubleValue = GetValueFromDict(a_Dict, a_Key, double.NaN);
+		if (double.IsNaN(doubleValue))
 		{
-			float value2 = (float)GetValueFromDict(a_Dict, a_Key, float.NaN); // float
-			if (float.IsNaN(value2))
+			float floatValue = GetValueFromDict(a_Dict, a_Key, float.NaN);
+			if (float.IsNaN(floatValue))
 			{
-				int value3 = (int)GetValueFromDict(a_Dict, a_Key, int.MinValue); // int
-				if (value3 == int.MinValue)
+				int intValue = GetValueFromDict(a_Dict, a_Key, int.MinValue);
+				if (intValue == int.MinValue)
 				{
 					return a_DefaultValue;
 				}
-				return value3;
+				return intValue;
 			}
-			return value2;
+			return floatValue;
 		}
-		return (float)value;
+		return (float)doubleValue;
 	}
 	
 	/// <summary>
