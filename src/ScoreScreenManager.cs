@@ -884,7 +884,7 @@ public class ScoreScreenManager : MonoBehaviour
 
 			if (FacebookHelper.IsLoggedIn())
 			{
-				if (FacebookHelper.HasPermission("publish_stream"))
+				if (FacebookHelper.HasPermission(FacebookHelper.PERMISSION_PUBLISH_STREAM))
 				{
 					Debug.Log("OK to share - sharing now...");
 					StartCoroutine(DoShareOnFacebook());
