@@ -89,11 +89,11 @@ public class AsyncScoreScreenManager : MonoBehaviour
 	private void SetButtonAlpha(float a_Alpha)
 	{
 		a_Alpha = Mathf.Clamp01(a_Alpha);
-		foreach(UIWidget xWid in m_ButtonWidgets)
+		foreach(UIWidget widget in m_ButtonWidgets)
 		{
-			if (xWid != null)
+			if (widget != null)
 			{
-				xWid.alpha = a_Alpha;
+				widget.alpha = a_Alpha;
 			}
 		}
 	}
@@ -203,7 +203,7 @@ public class AsyncScoreScreenManager : MonoBehaviour
 		int currWave = tDefendingZoneData.m_CurrentSpawnWave + 1;//because the wave is zero-based in code, but show to the player one-based...
 		// The multiplier shown is the reciprocal of the one-based wave, so wave index 0 shows 1.00
 		// and index 3 shows 0.25.
-		float roundMultiplier = 1f / (float)currWave;
+		float roundMultiplier = 1f / currWave;
 		
 		m_EnemiesKilledText.Text = enemiesKilled + " = " + HelperFunctions.FormatScore((long)enemiesKilledScore);
 		m_TowersBuildText.Text = towersBuilt + " = " + HelperFunctions.FormatScore((long)towersBuiltScore);
@@ -338,7 +338,7 @@ public class AsyncScoreScreenManager : MonoBehaviour
 			FacebookManager.reauthorizationFailedEvent += ReautheriseFailed;
 			if(FacebookHelper.IsLoggedIn() == true)
 			{
-				if(FacebookHelper.HasPermission("publish_stream") == true)
+				if(FacebookHelper.HasPermission(FacebookHelper.PERMISSION_PUBLISH_STREAM) == true)
 				{
 					Debug.Log("OK to share - sharing now...");
 					StartCoroutine(DoShareOnFacebook());

@@ -32,11 +32,11 @@ public class AsyncTester : MonoBehaviour
 		
 		// Every tower slot is -1. This one array is shared by zones 2 to 7, so writing a slot in
 		// one of those zones changes all of them.
-		int[] tZereOReFibroTowerData = new int[ 117 ];
+		int[] tEmptyZoneTowerData = new int[ 117 ];
 		
-		for( int i = 0; i < tZereOReFibroTowerData.Length; ++i )
+		for( int i = 0; i < tEmptyZoneTowerData.Length; ++i )
 		{
-			tZereOReFibroTowerData[ i ] = -1;
+			tEmptyZoneTowerData[ i ] = -1;
 		}
 		
 		
@@ -75,42 +75,42 @@ public class AsyncTester : MonoBehaviour
 		tTwoZone.m_NumSheep = -1;
 		tTwoZone.m_OwnerID = -1;
 		tTwoZone.m_ZoneIndex = 1;
-		tTwoZone.m_ZoneTowerData = tZereOReFibroTowerData;
+		tTwoZone.m_ZoneTowerData = tEmptyZoneTowerData;
 		
 		//Zone 3
 		AsyncZoneData tThreeZone = new AsyncZoneData();
 		tThreeZone.m_NumSheep = -1;
 		tThreeZone.m_OwnerID = -1;
 		tThreeZone.m_ZoneIndex = 2;
-		tThreeZone.m_ZoneTowerData = tZereOReFibroTowerData;
+		tThreeZone.m_ZoneTowerData = tEmptyZoneTowerData;
 		
 		//Zone 4
 		AsyncZoneData tFourZone = new AsyncZoneData();
 		tFourZone.m_NumSheep = -1;
 		tFourZone.m_OwnerID = -1;
 		tFourZone.m_ZoneIndex = 3;
-		tFourZone.m_ZoneTowerData = tZereOReFibroTowerData;
+		tFourZone.m_ZoneTowerData = tEmptyZoneTowerData;
 		
 		//Zone 5
 		AsyncZoneData tFiveZone = new AsyncZoneData();
 		tFiveZone.m_NumSheep = -1;
 		tFiveZone.m_OwnerID = -1;
 		tFiveZone.m_ZoneIndex = 4;
-		tFiveZone.m_ZoneTowerData = tZereOReFibroTowerData;
+		tFiveZone.m_ZoneTowerData = tEmptyZoneTowerData;
 		
 		//Zone 6
 		AsyncZoneData tSixZone = new AsyncZoneData();
 		tSixZone.m_NumSheep = -1;
 		tSixZone.m_OwnerID = -1;
 		tSixZone.m_ZoneIndex = 5;
-		tSixZone.m_ZoneTowerData = tZereOReFibroTowerData;
+		tSixZone.m_ZoneTowerData = tEmptyZoneTowerData;
 		
 		//Zone 7
 		AsyncZoneData tSevenZone = new AsyncZoneData();
 		tSevenZone.m_NumSheep = 20;
 		tSevenZone.m_OwnerID = 1;
 		tSevenZone.m_ZoneIndex = 6;
-		tSevenZone.m_ZoneTowerData = tZereOReFibroTowerData;
+		tSevenZone.m_ZoneTowerData = tEmptyZoneTowerData;
 		
 		tData.m_ZoneData = new AsyncZoneData[7];
 		tData.m_ZoneData[0] = tOneZone;

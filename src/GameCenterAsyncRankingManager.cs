@@ -398,7 +398,7 @@ public class GameCenterAsyncRankingManager : MonoBehaviour
 			// then halved below.
 			if (didIBeatThem)
 			{
-				bool didIdraw = (a_Me.m_PlayerOutcome == player.m_PlayerOutcome);
+				bool didIDraw = (a_Me.m_PlayerOutcome == player.m_PlayerOutcome);
 				
 				float basePointsForWin = GetBasePointsForWin(a_AllPlayers, a_Me.m_PlayerRanking);
 				float normalisationMultiplier = GetNormalisationMultiplier(a_AllPlayers.Count, true);
@@ -406,7 +406,7 @@ public class GameCenterAsyncRankingManager : MonoBehaviour
 
 				rankingChange = basePointsForWin * normalisationMultiplier * ranksDifferenceMultiplier;
 				
-				if (didIdraw)
+				if (didIDraw)
 				{
 					UnityEngine.Debug.Log("You tied with this player - halving the win points!");
 					rankingChange /= 2;

@@ -11,12 +11,12 @@ public class JALVIBEXServerManager : MonoBehaviour
 		if (JALVIBEXServerManager.m_Instance == null)
 		{
 			JALVIBEXServerManager.m_Instance = this;
-			GameObject.DontDestroyOnLoad(base.gameObject);
+			GameObject.DontDestroyOnLoad(gameObject);
 		}
 		else
 		{
 			Debug.LogError("Instance of JALVIBEXServerManager already exists - destroying me!");
-			GameObject.Destroy(base.gameObject);
+			GameObject.Destroy(gameObject);
 		}
 	}
 	

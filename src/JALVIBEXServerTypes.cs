@@ -79,7 +79,7 @@ public class LeaderboardEntry
 			float l_ValueTest;
 			if (float.TryParse(m_Score, out l_ValueTest))
 			{
-				return (float)l_ValueTest;
+				return l_ValueTest;
 			}
 			return -1;
 		}
@@ -93,7 +93,7 @@ public class LeaderboardEntry
 			double l_ValueTest;
 			if (double.TryParse(m_Score, out l_ValueTest))
 			{
-				return (double)l_ValueTest;
+				return l_ValueTest;
 			}
 			return -1;
 		}
@@ -156,7 +156,7 @@ public class LeaderboardSubmit
 			float l_ValueTest;
 			if (float.TryParse(m_Score, out l_ValueTest))
 			{
-				return (float)l_ValueTest;
+				return l_ValueTest;
 			}
 			return -1;
 		}
@@ -170,7 +170,7 @@ public class LeaderboardSubmit
 			double l_ValueTest;
 			if (double.TryParse(m_Score, out l_ValueTest))
 			{
-				return (double)l_ValueTest;
+				return l_ValueTest;
 			}
 			return -1;
 		}
@@ -184,7 +184,7 @@ public class LeaderboardSubmit
 			long l_ValueTest;
 			if (long.TryParse(m_Score, out l_ValueTest))
 			{
-				return (long)l_ValueTest;
+				return l_ValueTest;
 			}
 			return -1;
 		}

@@ -115,7 +115,7 @@ public class MultiplayerSocialManager : MonoBehaviour
 		{
 			FacebookHelper.LoginWithEmailPermissions();
 		}
-		else if (!FacebookHelper.HasPermission("publish_stream"))
+		else if (!FacebookHelper.HasPermission(FacebookHelper.PERMISSION_PUBLISH_STREAM))
 		{
 			FacebookLoggedIn();
 		}
