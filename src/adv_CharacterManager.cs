@@ -63,10 +63,10 @@ public class adv_CharacterManager : MonoBehaviour
 	
 	public adv_CharacterData GetCharData(string a_ID)
 	{
-		adv_CharacterData m_Result = null;
-		if(m_CharacterDictionary.TryGetValue(a_ID, out m_Result))
+		adv_CharacterData l_Result = null;
+		if(m_CharacterDictionary.TryGetValue(a_ID, out l_Result))
 		{
-			return m_Result;
+			return l_Result;
 		}
         else
         {
@@ -83,18 +83,16 @@ public class adv_CharacterManager : MonoBehaviour
 	
 	bool Load()
 	{
-		bool m_Correct = LoadXML();
-
-		return m_Correct;
+		return LoadXML();
 	}
 
     public Texture GetPortrait(string a_MaterialName)
     {
         // Folder and name are joined directly, so m_PortraitFolder needs its own trailing
         // separator.
-        string m_Path = m_PortraitFolder + a_MaterialName;
+        string l_Path = m_PortraitFolder + a_MaterialName;
 
-        return jalvibexResources.Load(m_Path) as Texture;
+        return jalvibexResources.Load(l_Path) as Texture;
     }
 
 	public adv_CharacterData GetPlayerData()
@@ -129,51 +127,51 @@ public class adv_CharacterManager : MonoBehaviour
 		{
             // Depth of CharData elements, used to stop skipping once the reader is back at that
             // level.
-            int m_Depth = reader.Depth; // Save Depth
+            int l_Depth = reader.Depth; // Save Depth
 
             do
             {
                 // Each CharData is read in fixed order: id, nametag, material, goodGuy; fields out
                 // of order are not found.
                 reader.ReadToDescendant("id");
-                string m_ID = reader.ReadElementString();
+                string l_ID = reader.ReadElementString();
 
                 reader.ReadToNextSibling("nametag");
-                string m_Tag = reader.ReadElementString();
+                string l_Tag = reader.ReadElementString();
 
                 reader.ReadToNextSibling("material");
-                string m_MaterialName = reader.ReadElementString();
+                string l_MaterialName = reader.ReadElementString();
 
                 reader.ReadToNextSibling("goodGuy");
                 // goodGuy is optional; a missing or unreadable value leaves the character as good.
-                string m_GoodGuyString = "true";
+                string l_GoodGuyString = "true";
                 try
                 {
-                    m_GoodGuyString = reader.ReadElementString();
+                    l_GoodGuyString = reader.ReadElementString();
                 }
                 catch{}
 
-                bool m_GoodGuy;
-                if(!bool.TryParse(m_GoodGuyString, out m_GoodGuy))
+                bool l_GoodGuy;
+                if(!bool.TryParse(l_GoodGuyString, out l_GoodGuy))
                 {
-                    m_GoodGuy = true;
+                    l_GoodGuy = true;
                 }
                 
-                adv_CharacterData m_CharData = new adv_CharacterData(m_ID, m_Tag, m_MaterialName, m_GoodGuy);
+                adv_CharacterData l_CharData = new adv_CharacterData(l_ID, l_Tag, l_MaterialName, l_GoodGuy);
 
                 // On duplicate IDs the first entry wins and later ones are only warned about.
-                if(m_CharacterDictionary.ContainsKey(m_ID) == false)
+                if(m_CharacterDictionary.ContainsKey(l_ID) == false)
                 {
-                    m_CharacterDictionary.Add(m_ID, m_CharData);
-                    m_CharacterList.Add(m_ID);
+                    m_CharacterDictionary.Add(l_ID, l_CharData);
+                    m_CharacterList.Add(l_ID);
                 }
                 else
                 {
-                    jalvibexDebug.LogWarning("ID: " + m_ID + " found in Character Database twice! Only first version was loaded.");
+                    jalvibexDebug.LogWarning("ID: " + l_ID + " found in Character Database twice! Only first version was loaded.");
                 }
 
                 // Skip End Sibling
-                while(reader.Depth > m_Depth)
+                while(reader.Depth > l_Depth)
                 {
                     reader.Skip();
                 }
@@ -225,17 +223,17 @@ public class adv_CharacterManager : MonoBehaviour
 
 	public string ToXML()
 	{
-		string m_RetStr = "<root>\n";
+		string l_RetStr = "<root>\n";
 		
 		// Output order follows dictionary enumeration.
-		foreach(KeyValuePair<string, adv_CharacterData> m_Data in m_CharacterDictionary)
+		foreach(KeyValuePair<string, adv_CharacterData> l_Data in m_CharacterDictionary)
 		{
-			m_RetStr += m_Data.Value.ToXML();
+			l_RetStr += l_Data.Value.ToXML();
 		}
 
-		m_RetStr += "</root>";
+		l_RetStr += "</root>";
 		
-		return m_RetStr;
+		return l_RetStr;
 	}
 	
 	#region SAVING

@@ -39,15 +39,15 @@ public class adv_CutsceneDialogueInterface : adv_DialogueNodeInterface
 
         if(m_CutsceneInterface != null)
         {
-            adv_CutsceneManager m_TempInterfaceObject = (adv_CutsceneManager)m_InterfaceObject;
+            adv_CutsceneManager manager = (adv_CutsceneManager)m_InterfaceObject;
             
             // Dictionary Add throws if populated twice for the same instance.
-            m_Actions.Add(_Actions[0], m_TempInterfaceObject.StartCutscene);
+            m_Actions.Add(_Actions[0], manager.StartCutscene);
 
-            m_BoolFunctions.Add(_AvailableVariables[0], m_TempInterfaceObject.IsPlaying);
-            m_IntFunctions.Add(_AvailableVariables[1], m_TempInterfaceObject.GetCutsceneNumber);
+            m_BoolFunctions.Add(_AvailableVariables[0], manager.IsPlaying);
+            m_IntFunctions.Add(_AvailableVariables[1], manager.GetCutsceneNumber);
 
-            m_BoolFunctions.Add(_AvailableMethods[0], m_TempInterfaceObject.CanPlayCutscene);
+            m_BoolFunctions.Add(_AvailableMethods[0], manager.CanPlayCutscene);
 
             m_Populated = true;
         }

@@ -97,12 +97,6 @@ public class adv_NonPlayerCharacter : adv_WorldObject
 		transform.rotation = initialRotation;
 		transform.rotation = Quaternion.Slerp(transform.rotation, destination, m_CurrentRotateSpeed* Time.deltaTime);
 		
-		// DOT THE RIGHT //
-		float dot = Vector3.Angle(transform.right, desiredDirection);
-		
-		// DOT THE LEFT //
-		float dot2 = Vector3.Angle(-transform.right, desiredDirection);
-		
 		// Vector3.Angle is never negative, so this is a test of angle < 15 degrees. Within that it
 		// snaps to face the player exactly and returns false.
 		if(angle < m_AngleTolerance && angle > -m_AngleTolerance)
