@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using System;
 
 public class AsyncTowerSelectScreenManager : MonoBehaviour 
 {
@@ -73,7 +72,7 @@ public class AsyncTowerSelectScreenManager : MonoBehaviour
         // presets are selected, since selecting one fills an icon and lights the next button.
         for (int i = 0; i < m_ChosenTowerIcons.Length; i++)
         {
-            m_ChosenTowerIcons[i].SetupCallback(i, new Action<int>(TowerDeselected));
+            m_ChosenTowerIcons[i].SetupCallback(i, TowerDeselected);
             m_ChosenTowerIcons[i].Initialise();
         }
 
